@@ -1,0 +1,4 @@
+namespace AUDCommonCE.Enums
+{
+  public enum JumpStrategy { None = 0, Butterfly, Bottom }
+}

@@ -1,0 +1,15 @@
+namespace AUDCommonCE.Enums
+{
+  /// <summary>
+  /// Flag values, so several transducer types can be masked at once; None is 0.
+  /// </summary>
+  [System.Flags]
+  public enum Masking
+  {
+    None = 0,
+    AC = 1,
+    BC = 2,
+    FF = 4,
+    IP = 8
+  }
+}

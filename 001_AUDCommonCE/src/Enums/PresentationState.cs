@@ -1,0 +1,14 @@
+namespace AUDCommonCE.Enums
+{
+  /// <summary>
+  /// Undefined is -1, so the default value 0 is Manual.
+  /// </summary>
+  public enum PresentationState
+  {
+    Undefined = -1,
+    Manual,
+    Reverse,
+    Simultanious,
+    Alternate
+  }
+}

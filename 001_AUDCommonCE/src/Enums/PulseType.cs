@@ -1,0 +1,15 @@
+using System;
+
+namespace AUDCommonCE.Enums
+{
+  /// <summary>
+  /// The default value 0 is Multi.
+  /// </summary>
+  public enum PulseType
+  {
+    Multi = 0,
+    Single,
+    Continuous,
+    FM,
+  }
+}

@@ -1,0 +1,12 @@
+namespace AUDCommonCE.Enums
+{
+  /// <summary>
+  /// The default value 0 is Manual.
+  /// </summary>
+  public enum WaveSpeechRunningMode
+  {
+    Manual,
+    TimeOut,
+    AutoPlay
+  }
+}

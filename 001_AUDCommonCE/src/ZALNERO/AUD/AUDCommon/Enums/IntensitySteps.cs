@@ -1,0 +1,7 @@
+namespace ZALNERO.AUD.AUDCommon.Enums
+{
+  /// <summary>
+  /// Values are indices: Five_dB is 2, not 5.
+  /// </summary>
+  public enum IntensitySteps {One_dB = 0, Two_dB, Five_dB}
+}

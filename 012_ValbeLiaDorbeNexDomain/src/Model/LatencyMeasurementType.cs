@@ -1,0 +1,6 @@
+namespace ValbeLia.DorbeNex.Domain.Model {
+  public enum LatencyMeasurementType {
+    TympStar,
+    Norris,
+  }
+}
