@@ -42,7 +42,7 @@ namespace ValbeLia.Instruments.Legacy.Messages
 		/// The count delegate lets the list length follow a field that comes earlier in the
 		/// message.
 		/// </summary>
-		public void Create<TValue>(out Field<List<TValue>> field, Func<int> expectedCount, Func<TextReader, TValue> constructor) where TValue : IEncodable
+		public void Create<TValue>(ref Field<List<TValue>> field, Func<int> expectedCount, Func<TextReader, TValue> constructor) where TValue : IEncodable
 		{
 			// Starts with an empty list so that encoding before any decode writes nothing instead
 			// of failing.
@@ -50,13 +50,13 @@ namespace ValbeLia.Instruments.Legacy.Messages
 			fields.Add(field);
 		}
 
-		public void Create<TValue>(out Field<List<TValue>> field, int expectedCount, Func<TextReader, TValue> constructor) where TValue : IEncodable
+		public void Create<TValue>(ref Field<List<TValue>> field, int expectedCount, Func<TextReader, TValue> constructor) where TValue : IEncodable
 		{
 			field = new Field<List<TValue>>(new ListEncoder<TValue>(() => expectedCount, constructor), initialValue: new List<TValue>());
 			fields.Add(field);
 		}
 
-		public void Create<TValue>(out Field<TValue> field, bool isMandatory = false, TValue initialValue = null)
+		public void Create<TValue>(ref Field<TValue> field, bool isMandatory = false, TValue initialValue = null)
 			where TValue : class
 		{
 			var encoder = encoderFactory.CreateEncoder<TValue>();
@@ -65,14 +65,14 @@ namespace ValbeLia.Instruments.Legacy.Messages
 			fields.Add(field);
 		}
 
-		public void Create<TValue>(out Field<TValue> field, IConstraint<TValue> constraint, TValue initialValue = null) where TValue : class
+		public void Create<TValue>(ref Field<TValue> field, IConstraint<TValue> constraint, TValue initialValue = null) where TValue : class
 		{
 			var encoder = encoderFactory.CreateEncoder<TValue>();
 			field = new Field<TValue>(encoder, constraint, initialValue);
 			fields.Add(field);
 		}
 
-		public void Create(out Field<string> field, int fieldSize, string initialValue = null, IConstraint<string> constraint = null)
+		public void Create(ref Field<string> field, int fieldSize, string initialValue = null, IConstraint<string> constraint = null)
 		{
 			if (fieldSize < 1)
 			{
@@ -89,33 +89,33 @@ namespace ValbeLia.Instruments.Legacy.Messages
 			fields.Add(field);
 		}
 
-		public void Create(out Field<char> field)
+		public void Create(ref Field<char> field)
 		{
 			var encoder = new CharEncoder();
 			field = new Field<char>(encoder);
 			fields.Add(field);
 		}
 
-		public void Create(out Field<char> field, IConstraint<char> constraint = null, char initialValue = default(Char))
+		public void Create(ref Field<char> field, IConstraint<char> constraint = null, char initialValue = default(Char))
 		{
 			var encoder = new CharEncoder();
 			field = new Field<char>(encoder, constraint, initialValue);
 			fields.Add(field);
 		}
 
-		public void Create<TValue>(out Field<TValue> field, IEncoder<TValue> encoder)
+		public void Create<TValue>(ref Field<TValue> field, IEncoder<TValue> encoder)
 		{
 			field = new Field<TValue>(encoder);
 			fields.Add(field);
 		}
 
-		public void Create<TValue>(out Field<TValue> field, IEncoder<TValue> encoder, IConstraint<TValue> constraint, TValue initialValue = default(TValue))
+		public void Create<TValue>(ref Field<TValue> field, IEncoder<TValue> encoder, IConstraint<TValue> constraint, TValue initialValue = default(TValue))
 		{
 			field = new Field<TValue>(encoder, constraint, initialValue);
 			fields.Add(field);
 		}
 
-		public void Create(out Field<int?> field, int fieldSize, int minimumValue = Int32.MinValue, int maximumValue = Int32.MaxValue)
+		public void Create(ref Field<int?> field, int fieldSize, int minimumValue = Int32.MinValue, int maximumValue = Int32.MaxValue)
 		{
 			var constraint = CreateIntConstraint(fieldSize, minimumValue: minimumValue, maximumValue: maximumValue);
 			// Null skips the range check; only a present value is checked against the limits
@@ -124,14 +124,14 @@ namespace ValbeLia.Instruments.Legacy.Messages
 			fields.Add(field);
 		}
 
-		public void Create(out Field<double?> field, int fieldSize, double minimumValue = Double.MinValue, double maximumValue = Double.MaxValue, double scale = 1)
+		public void Create(ref Field<double?> field, int fieldSize, double minimumValue = Double.MinValue, double maximumValue = Double.MaxValue, double scale = 1)
 		{
 			var constraint = CreateDoubleConstraint(fieldSize, minimumValue: minimumValue, maximumValue: maximumValue, scale: scale);
 			field = new Field<double?>(new NullableDoubleEncoder(fieldSize, scale), constraint != null ? new NullableDoubleConstraint(constraint) : null);
 			fields.Add(field);
 		}
 
-		public void Create(out Field<double> field, int fieldSize, double minimumValue = Double.MinValue, double maximumValue = Double.MaxValue, double scale = 1, double initialValue = Double.MinValue)
+		public void Create(ref Field<double> field, int fieldSize, double minimumValue = Double.MinValue, double maximumValue = Double.MaxValue, double scale = 1, double initialValue = Double.MinValue)
 		{
 			field = new Field<double>
 				(
@@ -142,7 +142,7 @@ namespace ValbeLia.Instruments.Legacy.Messages
 			fields.Add(field);
 		}
 
-		public void Create(out Field<int> field, int fieldSize, int minimumValue = Int32.MinValue, int maximumValue = Int32.MaxValue, int initialValue = Int32.MinValue)
+		public void Create(ref Field<int> field, int fieldSize, int minimumValue = Int32.MinValue, int maximumValue = Int32.MaxValue, int initialValue = Int32.MinValue)
 		{
 			field = new Field<int>
 				(
@@ -153,7 +153,7 @@ namespace ValbeLia.Instruments.Legacy.Messages
 			fields.Add(field);
 		}
 
-		public void Create(out Field<int> field, IEncoder<int> encoder, int minimumValue = Int32.MinValue, int maximumValue = Int32.MaxValue, int initialValue = Int32.MinValue)
+		public void Create(ref Field<int> field, IEncoder<int> encoder, int minimumValue = Int32.MinValue, int maximumValue = Int32.MaxValue, int initialValue = Int32.MinValue)
 		{
 			// The width comes from the encoder, so the encoder must report a fixed
 			// NumberOfCharacters; a ListEncoder would throw here.
@@ -167,7 +167,7 @@ namespace ValbeLia.Instruments.Legacy.Messages
 			fields.Add(field);
 		}
 
-		public void Create(out Field<double> field, IEncoder<double> encoder, double minimumValue = Double.MinValue, double maximumValue = Double.MaxValue, double initialValue = Double.MinValue)
+		public void Create(ref Field<double> field, IEncoder<double> encoder, double minimumValue = Double.MinValue, double maximumValue = Double.MaxValue, double initialValue = Double.MinValue)
 		{
 			// Only the given bounds apply here; unlike the size-based overloads, no limits are
 			// derived from a width.

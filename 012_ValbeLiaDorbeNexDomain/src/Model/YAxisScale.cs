@@ -5,7 +5,7 @@ using ValbeLia.IxtadorCore.Framework;
 
 namespace ValbeLia.DorbeNex.Domain.Model
 {
-    public sealed class YAxisScale : Enumeration<YAxisScale>
+    public sealed class YAxisScale : Enumeration<YAxisScale>, IComparable<YAxisScale>
     {
         public static readonly YAxisScale Scale0;
         public static readonly YAxisScale Scale1;

@@ -33,8 +33,8 @@ namespace ValbeLia.Instruments.Legacy.Messages.Encoders
 
 		public void Encode(TextWriter textWriter, string value)
 		{
-			// Shorter values are padded with spaces up to the width, so decoding returns them with
-			// the trailing spaces still on.
+			// Shorter values are padded on the left with spaces up to the width, so decoding returns
+			// them with the leading spaces still on.
 			textWriter.Write(value.TrimPad(numberOfCharacters));
 		}
 

@@ -1,0 +1,9 @@
+namespace ValbeLia.IxtadorCore.Domain.Model
+{
+    /// <summary>
+    /// An instrument that produces tests.
+    /// </summary>
+    public interface IDevice
+    {
+    }
+}

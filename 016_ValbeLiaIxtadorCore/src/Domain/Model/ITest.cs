@@ -1,0 +1,9 @@
+namespace ValbeLia.IxtadorCore.Domain.Model
+{
+    /// <summary>
+    /// One test result.
+    /// </summary>
+    public interface ITest : IKind
+    {
+    }
+}
