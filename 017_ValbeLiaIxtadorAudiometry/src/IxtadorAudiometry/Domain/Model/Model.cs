@@ -1,0 +1,4 @@
+// Declared so that the using directives which import it resolve; it holds no types yet.
+namespace ValbeLia.IxtadorAudiometry.IxtadorAudiometry.Domain.Model
+{
+}
