@@ -36,6 +36,14 @@ namespace AudLogic
             RInv,               // The output channel is valid but can only have the invalid earphone as the load
             InvL,               // Used when L and R set to same output and Ear switch is on. Invalid for right but left will be fine
             InvR,               // Used when L and R set to same output and Ear switch is on. Invalid for left but right will be fine
+            DisableSpeaker,
+            ToBone,
+            EnableSpeaker,
+            ReplaceByBoneSelection,
+            ReplaceBySpeakerSelection,
+            SwitchSpeakerOn,
+            NoAction = Valid,
+            InvalidRouteAction = Invalid,
         };
         /// <summary>
         /// Each value is a row and column block index, not a table index. It is multiplied by

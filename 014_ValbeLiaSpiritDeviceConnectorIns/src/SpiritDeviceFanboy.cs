@@ -323,7 +323,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
             }
         }
 
-        private static void OnUsbDeviceDeparted(Message message)
+        private void OnUsbDeviceDeparted(Message message)
         {
             Logger.DebugFormat("OnUsbDeviceDeparted, message = {0}.", message);
         }

@@ -226,7 +226,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                         // AudioStar and PelloStar get patient-list and session-transfer handlers
                         // only on firmware 1.x with a non-zero minor, e.g. 1.2 yes, 1.0 or 2.1 no.
                         // An unknown version becomes 0.0 and gets none.
-                        if (this.deviceNotify != null && (Equals(instrumentType, IxtadorInstruments.AudioStar) || Equals(instrumentType, IxtadorInstruments.PelloStar)))
+                        if (this.deviceNotify != null && (Equals(instrumentType, IxtadorInstruments.AudioStarPro) || Equals(instrumentType, IxtadorInstruments.Pello)))
                         {
                             if (this.DeviceInformation.FirmwareVersion.Major==1 && this.DeviceInformation.FirmwareVersion.Minor!=0)
                             {
@@ -236,7 +236,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                         }
 
                         // TympStar gets the handlers whatever its firmware version.
-                        if (this.deviceNotify != null && instrumentType == IxtadorInstruments.TympStar)
+                        if (this.deviceNotify != null && instrumentType == IxtadorInstruments.TympStarPro)
                         {
                             this.deviceNotify.PatientListRequested += this.OnPatientListRequested;
                             this.deviceNotify.SessionTransfer += this.OnSavedSessionTransfer;         
@@ -662,15 +662,15 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                 string folder = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\ValbeLia\IXTADOR Instrument Service\PatientList\";
                 string testFile;
 
-                if (this.Instrument == IxtadorInstruments.AudioStar)
+                if (this.Instrument == IxtadorInstruments.AudioStarPro)
                 {
                     testFile = "AudioStarPatientList";
                 }
-                else if (this.Instrument == IxtadorInstruments.TympStar)
+                else if (this.Instrument == IxtadorInstruments.TympStarPro)
                 {
                     testFile = "TympStarPatientList";
                 }
-                else if (this.Instrument == IxtadorInstruments.PelloStar)
+                else if (this.Instrument == IxtadorInstruments.Pello)
                 {
                     testFile = "PelloPatientList";
                 }
@@ -686,14 +686,15 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
 
                 // EnumerateFiles throws when the folder does not exist. The exception is caught
                 // below and no list is sent.
-                var fileList = new List<string>(Directory.EnumerateFiles(folder, testFile + ".*").Where(s => s.EndsWith(".xml") || s.EndsWith(".csv")));
+                var fileList = new List<string>(Directory.EnumerateFiles(folder, testFile + ".*").Where(s => s.EndsWith(".xml") || s.EndsWith(".csv")).Select(Path.GetFileName));
 
-                if (fileList.Contains(folder + xmlFile, StringComparer.InvariantCultureIgnoreCase))
+                // Compared by file name: under Mono, EnumerateFiles joins folder and name with a '/'.
+                if (fileList.Contains(xmlFile, StringComparer.InvariantCultureIgnoreCase))
                 {
                     testFile = folder + xmlFile;
                     doc.Load(testFile);
                 }
-                else if (fileList.Contains(folder + csvFile, StringComparer.InvariantCultureIgnoreCase))
+                else if (fileList.Contains(csvFile, StringComparer.InvariantCultureIgnoreCase))
                 {
                     testFile = folder + csvFile;
                     doc = this.CsvToXml(testFile);

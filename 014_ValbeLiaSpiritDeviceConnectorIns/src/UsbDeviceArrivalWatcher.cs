@@ -153,8 +153,9 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
             {
                 this.usbDeviceArrivalWatcher = usbDeviceArrivalWatcher;
                 // Default CreateParams gives an invisible top-level window, enough to receive
-                // broadcast device messages.
-                CreateHandle(new CreateParams());
+                // broadcast device messages. The caption is set because Mono's X11 driver can't
+                // take a null one.
+                CreateHandle(new CreateParams { Caption = string.Empty });
             }
             
             #region IDisposable implementation

@@ -8,6 +8,9 @@ namespace AUDCommonCE.Enums
     Unknown=-1,
     Ch1=0,
     Ch2=1,
-    All=2
+    All=2,
+    Channel1 = Ch1,
+    Channel2 = Ch2,
+    Both = All,
   }
 }

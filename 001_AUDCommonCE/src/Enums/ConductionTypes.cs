@@ -12,5 +12,7 @@ namespace AUDCommonCE.Enums
     None = 4,
     HiFreqPhone = 5,
     BCForeHead = 6,
+    Headphone_Bone = 7,
+    BC_Direct = BC,
   }
 }

@@ -9,5 +9,6 @@ namespace AUDCommonCE.Enums
     Zero = 1,
     Five = 2,
     Ten = 3,
+    MatchedToCh1,
   }
 }

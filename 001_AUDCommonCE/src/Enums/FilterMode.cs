@@ -7,6 +7,7 @@ namespace AUDCommonCE.Enums
   {
     Linear = 0,
     FF_Equiv = 1,
-    Non_Linear = 2
+    Non_Linear = 2,
+    ANSISPEC,
   }
 }

@@ -18,5 +18,8 @@ namespace AUDCommonCE.Enums
     QuickSin,
     SRSA,
     BKBSIN,
+    NONE = Undefined,
+    WRS_S = WRSS,
+    WRS_M = WRSM,
   }
 }

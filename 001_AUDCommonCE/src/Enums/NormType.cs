@@ -1,5 +1,5 @@
 namespace AUDCommonCE.Enums
 {
   // Do not change order !!
-  public enum NormType { Phone = 0, FF }
+  public enum NormType { Phone = 0, FF, FreeField = FF }
 }

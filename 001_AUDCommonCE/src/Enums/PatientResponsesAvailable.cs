@@ -7,6 +7,7 @@ namespace AUDCommonCE.Enums
   {
     Zero = 0,
     One = 1,
-    Two = 2
+    Two = 2,
+    TWO = Two,
   }
 }

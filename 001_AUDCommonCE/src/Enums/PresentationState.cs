@@ -9,6 +9,14 @@ namespace AUDCommonCE.Enums
     Manual,
     Reverse,
     Simultanious,
-    Alternate
+    Alternate,
+    Cont,
+    Pulsed,
+    I1Cont,
+    I1Pulsed,
+    Off,
+    Tone,
+    ContinuousTone = Cont,
+    PulsedOrWarbled = Pulsed,
   }
 }

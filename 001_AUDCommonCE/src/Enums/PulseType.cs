@@ -11,5 +11,10 @@ namespace AUDCommonCE.Enums
     Single,
     Continuous,
     FM,
+    Pulse,
+    Alt,
+    Pulsed = Pulse,
+    Pulse_on_Off = Pulse,
+    Warble450Hz = FM,
   }
 }

@@ -20,5 +20,6 @@ namespace AUDCommonCE.Enums
     ABLB,
     ToneDecay,
     BkbSin,
+    SpeechAudiometry = Speech,
   }
 }

@@ -8,6 +8,7 @@ namespace AUDCommonCE.Enums
     Undefined = -1,
     Unaided = 0,
     HearingAid,
-    CochlearImplant
+    CochlearImplant,
+    None = Undefined,
   }
 }

@@ -7,6 +7,7 @@ namespace AUDCommonCE.Enums
   {
     Manual,
     TimeOut,
-    AutoPlay
+    AutoPlay,
+    WaitForAnswar,
   }
 }

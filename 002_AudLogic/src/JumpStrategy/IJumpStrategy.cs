@@ -4,7 +4,7 @@ namespace AudLogic.JumpStrategy
 	/// Tone range mode for the device; Unknown comes first, so it is the default value of an unset
 	/// field of this type.
 	/// </summary>
-	public enum HighFrequencyState { Unknown, Normal, HFZoom, HF }
+	public enum HighFrequencyState { Unknown, Normal, HFZoom, HF, Standard, UpperLimit8kHz = Normal, UpperLimit20kHz = HF, InvalidState = Unknown }
 
 	/// <summary>
 	/// Receives the tone, in the same whole-number units the jump methods return, when stepping

@@ -1,6 +1,4 @@
 using AudLogic;
-using AudLogic.DataModels;
-using GeneralHardware;
 using IXTADOR.Common;
 using Microsoft.Practices.Prism.PubSubEvents;
 

@@ -1,12 +1,9 @@
 using System;
 using System.Diagnostics;
 using AudLogic;
-using AudLogic.TestModels;
 using AUDCommonCE.Enums;
-using AudLogic.DataModels;
 using AudLogic.JumpStrategy;
 using static AudLogic.RoutingRestrictions;
-using GeneralHardware;
 using IXTADOR.RemoteAudFramework.Events;
 using ZALNERO.Common.GeneralHardware.Audiometer;
 using ZALNERO.Common.GeneralHardware;
@@ -241,7 +238,7 @@ namespace IXTADOR.RemoteAudFramework.Models
 				eventRoutingChanged.Publish(chan);
 			}
 		}
-		protected bool RoutingAllowed(Channel channel, EarSide requestedRoutingSide, ref RouteAction action)
+		protected override bool RoutingAllowed(Channel channel, EarSide requestedRoutingSide, ref RouteAction action)
 		{
 			action = RouteAction.InvalidRouteAction;
 			// earSide is the side opposite to the requested one; for a Bone request it is Left.

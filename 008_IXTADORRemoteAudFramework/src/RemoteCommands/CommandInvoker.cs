@@ -616,10 +616,10 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
         /// </summary>
         private static bool IsUnderFolder(string baseFolder, string path)
         {
-            string root = Path.GetFullPath(baseFolder)
+            string root = Path.GetFullPath(baseFolder.Replace('\\', Path.DirectorySeparatorChar))
                               .TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)
                           + Path.DirectorySeparatorChar;
-            string full = Path.GetFullPath(path);
+            string full = Path.GetFullPath(path.Replace('\\', Path.DirectorySeparatorChar));
             return full.StartsWith(root, StringComparison.OrdinalIgnoreCase);
         }
 

@@ -14,13 +14,11 @@ using ZALNERO.Common.GeneralHardware.Audiometer;
 using ZALNERO.Spirit.SpiritHardware;
 using Audiometer = IXTADOR.RemoteAudFramework.Models.Audiometer;
 using Ixtador.Spirit.ClinicInformation.Interface;
-using Ixtador.Spirit.ClinicInformation.Interface.AudiometryData;
 using AUDCommonCE.FileSystem;
 using AUDCommonCE.SpeechWaveData;
 using ISession = Ixtador.Spirit.ClinicInformation.Interface.ISession;
 using log4net;
 using ZALNERO.Common.GeneralHardware.Auxiliary;
-using ZALNERO.Common.GeneralHardware.Models.AudWindow;
 using System.Reflection;
 
 #endregion
@@ -160,9 +158,9 @@ namespace IXTADOR.RemoteAudFramework.IXTADOR.RemoteConnection
             Logger.Info("ConnectToDevice()");
             if (ConnectionType.Direct == connectionType)
             {
-                // A direct connection takes the hardware over from the service, with a fixed 30000
-                // instead of the timeout argument. isDirect stays set for later calls.
-                Device = HardwareManager.BorrowHardware(PcControlMode.Remote, 30000);
+                // A direct connection takes the hardware over from the service. isDirect stays set
+                // for later calls.
+                Device = HardwareManager.BorrowHardware(PcControlMode.Remote, timeout);
                 isDirect = true;
             }
 

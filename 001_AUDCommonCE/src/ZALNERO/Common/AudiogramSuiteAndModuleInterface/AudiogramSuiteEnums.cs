@@ -13,7 +13,7 @@ namespace ZALNERO.Common.AudiogramSuiteAndModuleInterface
     /// in SpeechMeasurementTypes, so convert between these enums by name, not by casting the
     /// integer.
     /// </summary>
-    public enum SubMeasurementTypes { Undefined=-1, HL = 0, MCL = 1, UCL = 2, TT = 3, WR1 = 4, WR2 = 5, WR3 = 6, TENNoise = 7, MCLBlack = 8, UCLBlack = 9, HlSpeakerBilateral = 10, Tinn = 11, TinnBlack = 12 };
+    public enum SubMeasurementTypes { Undefined=-1, HL = 0, MCL = 1, UCL = 2, TT = 3, WR1 = 4, WR2 = 5, WR3 = 6, TENNoise = 7, MCLBlack = 8, UCLBlack = 9, HlSpeakerBilateral = 10, Tinn = 11, TinnBlack = 12, NONE = Undefined };
     public enum ThresholdStatus { Undefined=-1, Heard = 0, NotHeard = 1, NoReaction = 2, HeardCenter = 3, HeardRight = 4, HeardLeft = 5, CouldNotTest = 6, DidNotTest = 7 };
     public enum FineHzMode {
         Undefined=-1, FineHzStandard = 0,

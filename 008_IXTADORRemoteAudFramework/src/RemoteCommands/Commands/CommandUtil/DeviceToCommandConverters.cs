@@ -33,10 +33,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands.Commands.CommandUtil
                 case Transducer.Insert:
                     return "Insert";
                 case Transducer.HighFrequencyPhone:
-                    // This spelling differs from the "High Frequency Phone" that
-                    // ChannelSubCommandFactory accepts, so this output does not parse back to
-                    // HighFrequencyPhone.
-                    return "High Frequncy Phone";
+                    return "High Frequency Phone";
                 default:
                     // Unmapped transducers, including None, produce an empty string rather than
                     // throwing.

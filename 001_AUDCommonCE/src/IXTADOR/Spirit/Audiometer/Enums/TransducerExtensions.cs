@@ -1,5 +1,3 @@
-using IXTADOR.Common.Utilities;
-
 namespace IXTADOR.Spirit.Audiometer.Enums
 {
     public static class TransducerExtensions

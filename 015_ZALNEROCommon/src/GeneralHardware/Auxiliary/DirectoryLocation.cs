@@ -1,0 +1,9 @@
+namespace ZALNERO.Common.GeneralHardware.Auxiliary
+{
+    public enum DirectoryLocation
+    {
+        Resources,
+        DOCUMENTS,
+        CONFIG
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ZALNERO.Common.GeneralHardware.Auxiliary
+{
+    public interface IVersionInfo
+    {
+        Version FirmwareVersion { get; }
+    }
+}

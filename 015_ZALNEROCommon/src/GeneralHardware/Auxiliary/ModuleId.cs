@@ -1,0 +1,7 @@
+namespace ZALNERO.Common.GeneralHardware.Auxiliary
+{
+    public enum ModuleId
+    {
+        Spiro
+    }
+}

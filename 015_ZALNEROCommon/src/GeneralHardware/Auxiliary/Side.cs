@@ -1,0 +1,8 @@
+namespace ZALNERO.Common.GeneralHardware.Auxiliary
+{
+    public enum Side
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZALNERO.Common.GeneralHardware
+{
+    public delegate void ConnectionLostDelegate();
+
+    public delegate void ConnectionEstablishedDelegate();
+}

@@ -1,0 +1,7 @@
+namespace ZALNERO.Common.GeneralHardware
+{
+    public enum ConnectionType
+    {
+        Usb
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace ZALNERO.Common.GeneralHardware
+{
+    public class DeviceNotFoundException : Exception
+    {
+    }
+}

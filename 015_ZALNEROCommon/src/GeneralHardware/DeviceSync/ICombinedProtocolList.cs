@@ -1,0 +1,6 @@
+namespace ZALNERO.Common.GeneralHardware.DeviceSync
+{
+    public interface ICombinedProtocolList
+    {
+    }
+}

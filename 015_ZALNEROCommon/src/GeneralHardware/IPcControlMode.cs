@@ -1,0 +1,9 @@
+namespace ZALNERO.Common.GeneralHardware
+{
+    public interface IPcControlMode
+    {
+        PcControlMode PcControlMode { get; set; }
+
+        bool TrySetPcControlMode(PcControlMode newPcControlMode);
+    }
+}

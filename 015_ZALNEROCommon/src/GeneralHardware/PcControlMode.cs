@@ -1,0 +1,11 @@
+namespace ZALNERO.Common.GeneralHardware
+{
+    public enum PcControlMode
+    {
+        NoPcControl,
+        TwoSided,
+        InPcControl,
+        Attended,
+        Remote
+    }
+}

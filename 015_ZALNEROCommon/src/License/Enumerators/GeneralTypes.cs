@@ -1,0 +1,7 @@
+namespace ZALNERO.Common.License.Enumerators
+{
+    public enum GeneralTypes
+    {
+        Other
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZALNERO.Common.License.Enumerators
+{
+    public enum Types
+    {
+    }
+}

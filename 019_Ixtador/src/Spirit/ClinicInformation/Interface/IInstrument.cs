@@ -1,0 +1,7 @@
+namespace Ixtador.Spirit.ClinicInformation.Interface
+{
+    public interface IInstrument
+    {
+        string SerialNumber { get; }
+    }
+}

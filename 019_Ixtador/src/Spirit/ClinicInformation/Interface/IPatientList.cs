@@ -1,0 +1,7 @@
+namespace Ixtador.Spirit.ClinicInformation.Interface
+{
+    public interface IPatientList
+    {
+        void SavePatientList(string patientListXml);
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ixtador.Spirit.ClinicInformation.Interface
+{
+    /// <summary>
+    /// The instrument's current test session.
+    /// </summary>
+    public interface ISession
+    {
+    }
+}
