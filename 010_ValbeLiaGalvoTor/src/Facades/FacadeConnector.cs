@@ -7,6 +7,7 @@ namespace ValbeLia.GalvoTor.Facades
     using System.Linq;
     using System.Threading;
     using ValbeLia.IxtadorCore.Util;
+    using ValbeLia.PublicInterface;
     using log4net;
     using VSPortLib;
 
@@ -54,6 +55,57 @@ namespace ValbeLia.GalvoTor.Facades
         public string LastSerialPortName { get; set; }
 
         #endregion Properties
+
+        #region Constructors
+
+        /// <summary>
+        /// Creates the virtual port, hooks its receive event and starts the consumer thread. When no
+        /// port can be created, the failure is logged and LastSerialPortName is null.
+        /// </summary>
+        public FacadeConnector(IxtadorInstruments instrument, bool manuallySetSerialPort, string lastSerialPortName)
+        {
+            this.manuallySetSerialPort = manuallySetSerialPort;
+            LastSerialPortName = lastSerialPortName;
+            facadeStream = new CouplingStream(producerStream, consumerStream);
+
+            try
+            {
+                vsPort = CreateSerialPort();
+            }
+            catch (Exception exception)
+            {
+                Logger.ErrorFormat("No data port for {0}: {1}", instrument, exception.Message);
+                LastSerialPortName = null;
+                return;
+            }
+
+            vsPort.OnRxChar += VsPortOnRxChar;
+            consumerThread = new Thread(ConsumerThreadEntryPoint) { IsBackground = true, Name = $"{instrument} data port" };
+            consumerThread.Start();
+        }
+
+        #endregion Constructors
+
+        #region Public Methods
+
+        /// <summary>
+        /// Stops the consumer thread and deletes the port.
+        /// </summary>
+        public void Dispose()
+        {
+            consumerThread = null;
+            if (vsPort != null)
+            {
+                vsPort.OnRxChar -= VsPortOnRxChar;
+                vsPort.Dispose();
+            }
+
+            // Closing the streams releases the consumer thread's waiting read.
+            facadeStream.Dispose();
+        }
+
+        #endregion Public Methods
+
         #region Private Methods
 
         /// <summary>

@@ -11,7 +11,6 @@ using ValbeLia.IxtadorAudiometry.Domain.Audiogram;
 using ValbeLia.IxtadorAudiometry.Domain.Model;
 using ValbeLia.IxtadorCore.Domain.Communication;
 using ValbeLia.IxtadorCore.Domain.Model;
-using ValbeLia.GalvoTor.Facades.Status;
 using ValbeLia.Instruments.Audiometers.Beldevia.Communication;
 using ValbeLia.Instruments.Audiometers.Beldevia.Messages.Output;
 using ValbeLia.Instruments.Audiometers.Beldevia.Messages.Input;

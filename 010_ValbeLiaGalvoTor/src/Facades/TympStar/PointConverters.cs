@@ -83,7 +83,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
     /// Expects pressure then compliance; a string with fewer than two fields throws
     /// IndexOutOfRangeException instead of returning null.
     /// </summary>
-    public static Peak ToPeak(string pointCsv)
+    public static Peak ToPeak(this string pointCsv)
     {
       String[] pointData = pointCsv.Split(',');
 
@@ -135,7 +135,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
       return new TympPoint(xValue, yValue, zValue);
     }
 
-    public static EtfPerforatedPoint ToEtfPerforatedPoint(string pointCsv)
+    public static EtfPerforatedPoint ToEtfPerforatedPoint(this string pointCsv)
     {
       String[] pointData = pointCsv.Split(',');
       EtfPerforatedPoint result = new EtfPerforatedPoint();

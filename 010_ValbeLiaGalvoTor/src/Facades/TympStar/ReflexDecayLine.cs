@@ -7,6 +7,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
   using ValbeLia.DorbeNex.Domain.Model;
   using ValbeLia.DorbeNex.Domain.ModelEntities;
   using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml;
+  using Stimulus = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Stimulus;
   using DorbeNex.Domain.ModelEntities;
   
 

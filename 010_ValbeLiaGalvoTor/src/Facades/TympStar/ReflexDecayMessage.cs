@@ -18,7 +18,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
       private ReflexDecayMessage(
          Client client,
          ReflexDecayDataGroup group)
-         : base(client, (char)8, (char)6, group.EarSide)
+         : base(client, 8, 6, group.EarSide)
       {
          autoSequence = group.AutoSequence;
          probeTone = group.ProbeToneFrequency;

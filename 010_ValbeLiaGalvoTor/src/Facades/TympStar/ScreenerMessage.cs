@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ValbeLia.DorbeNex.Domain.Model;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml;
+using PressureRange = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.PressureRange;
 
 namespace ValbeLia.GalvoTor.Facades.TympStar
 {
@@ -27,7 +28,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
       private ScreenerMessage(
          Client client,
          ScreenerData screenerData)
-         : base(client, (char)8, (char)1, screenerData.EarSide)
+         : base(client, 8, 1, screenerData.EarSide)
       {
          // Throws if the tympanometry data set or its first group's items are empty, because First
          // is used, not FirstOrDefault.

@@ -4,6 +4,7 @@ using ValbeLia.IxtadorCore.Util;
 using ValbeLia.DorbeNex.Domain.Model;
 using ValbeLia.DorbeNex.Domain.ModelEntities;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml;
+using Stimulus = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Stimulus;
 
 namespace ValbeLia.GalvoTor.Facades.TympStar
 {

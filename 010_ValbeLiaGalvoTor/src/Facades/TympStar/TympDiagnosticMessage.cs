@@ -5,8 +5,7 @@ using System.Linq;
 
 using ValbeLia.DorbeNex.Domain.Model;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml;
-
-using PointConverters;
+using PressureRange = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.PressureRange;
 
 namespace ValbeLia.GalvoTor.Facades.TympStar
 {
@@ -27,7 +26,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
         private readonly double? cursorXValue = null;
         private readonly List<TympDiagnosticLine> lineData;
 
-        private TympDiagnosticMessage(Xml.Client client,
+        private TympDiagnosticMessage(Client client,
             TympanometryDataGroup group) : base(client, 8, 0, group.EarSide)
         {
             autoSequence = group.AutoSequence;
@@ -149,7 +148,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
         /// Returns null rather than an empty list when the session has no tympanometry set, so
         /// callers must check for null.
         /// </summary>
-        public new static IEnumerable<TympStarMessageCommon> CreateMessages(Xml.Client client)
+        public new static IEnumerable<TympStarMessageCommon> CreateMessages(Client client)
         {
             var tympSet = client.Session.TestDataSet.TympanometryDataSet;
             if (tympSet == null)

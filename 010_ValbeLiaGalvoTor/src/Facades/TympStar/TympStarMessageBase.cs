@@ -8,6 +8,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
   using ValbeLia.DorbeNex.Domain.Model;
   using ValbeLia.Instruments.Legacy.Communication;
   using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml;
+  using Stimulus = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.Stimulus;
 
   /// <summary>
   /// Base for fixed-width records: each starts with '|', the record type and a two-digit sequence
@@ -86,14 +87,13 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
     private readonly short recordType = 1;
 
     /// <summary>
-    /// The lookup takes the first match, so Left always yields '1' and '2' is never returned; any
-    /// other ear yields '\0'.
+    /// Left yields '1' and Right '2'; any other ear yields '\0'.
     /// </summary>
     private static readonly Tuple<StimulusEar, char>[] StimulusEarMapper = new[]
                                                                              {
                                                                                new Tuple<StimulusEar, char>(StimulusEar.UnknownEar, '0'), 
                                                                                new Tuple<StimulusEar, char>(StimulusEar.Left, '1'), 
-                                                                               new Tuple<StimulusEar, char>(StimulusEar.Left, '2')
+                                                                               new Tuple<StimulusEar, char>(StimulusEar.Right, '2')
                                                                              };
 
     /// <summary>

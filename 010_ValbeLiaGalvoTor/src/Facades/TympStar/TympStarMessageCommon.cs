@@ -1,7 +1,6 @@
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml;
 
 using System.Collections.Generic;
-using ValbeLia.GalvoTor.Facades.TympStar.TympanometryMarkers.XyGraphicalMessages;
 
 namespace ValbeLia.GalvoTor.Facades.TympStar
 {

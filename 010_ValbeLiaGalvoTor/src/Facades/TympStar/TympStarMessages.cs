@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ValbeLia.GalvoTor.Facades.TympStar.TympanometryMarkers.XyGraphicalMessages;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml;
 using ValbeLia.DorbeNex.Domain.Model;
+using PressureRange = ValbeLia.Instruments.Tympanometers.TympStarPro.Xml.PressureRange;
 
 namespace ValbeLia.GalvoTor.Facades.TympStar
 {

@@ -38,6 +38,44 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
         public bool IsPortOpen { get; private set; }
 
+        /// <summary>
+        /// Creates the port at 9600 baud, 8 data bits, no parity and 1 stop bit, and raises
+        /// IncomingMessage for each received message that starts with messageHeader. When no port
+        /// can be created, IsPortOpen is false.
+        /// </summary>
+        public VirtualSerialPort(bool manuallySetSerialPort, string lastSerialPortName, string messageHeader)
+        {
+            this.manuallySetSerialPort = manuallySetSerialPort;
+            LastSerialPortName = lastSerialPortName;
+            this.messageHeader = messageHeader;
+            baudRate = 9600;
+            parity = 0;
+            dataBits = 8;
+            stopBits = 1;
+
+            virtualSerialPort = CreateSerialPort();
+            if (virtualSerialPort != null)
+            {
+                virtualSerialPort.OnRxChar += VsPortOnRxChar;
+            }
+        }
+
+        /// <summary>
+        /// Deletes the port.
+        /// </summary>
+        public void Dispose()
+        {
+            if (virtualSerialPort == null)
+            {
+                return;
+            }
+
+            virtualSerialPort.OnRxChar -= VsPortOnRxChar;
+            virtualSerialPort.Dispose();
+            virtualSerialPort = null;
+            IsPortOpen = false;
+        }
+
         public void WriteMessage(string message)
         {
             virtualSerialPort.WriteStr(message);

@@ -6,7 +6,6 @@ using System.Linq;
 using ValbeLia.DorbeNex.Domain.Model;
 using ValbeLia.DorbeNex.Domain.ModelEntities;
 using ValbeLia.Instruments.Tympanometers.TympStarPro.Xml;
-using PointConverters;
 
 namespace ValbeLia.GalvoTor.Facades.TympStar
 {
@@ -38,12 +37,12 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
             foreach (var tympanometryData in lines)
             {
-                var points = PointConverters.PointConverters.ConvertPoitsToList(tympanometryData.Points);
+                var points = PointConverters.ConvertPoitsToList(tympanometryData.Points);
                 var list = new List<XyPair>();
 
                 foreach (var point in points)
                 {
-                    var convertedPoint = PointConverters.PointConverters.ToTympPoint(point);
+                    var convertedPoint = PointConverters.ToTympPoint(point);
                     if (convertedPoint == null)
                     {
                         continue;
@@ -73,12 +72,12 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
             foreach (var tympanometryData in lines)
             {
-                var points = PointConverters.PointConverters.ConvertPoitsToList(tympanometryData.Points);
+                var points = PointConverters.ConvertPoitsToList(tympanometryData.Points);
                 var list = new List<XyPair>();
 
                 foreach (var point in points)
                 {
-                    var convertedPoint = PointConverters.PointConverters.ToTympPoint(point);
+                    var convertedPoint = PointConverters.ToTympPoint(point);
                     if (convertedPoint == null)
                     {
                         continue;
@@ -103,12 +102,12 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
         public static IEnumerable<XyGraphicalMessage> BuildXyGraphicalMessages(string points, char testIndex)
         {
             var returnList = new List<XyGraphicalMessage>();
-            var temp = PointConverters.PointConverters.ConvertPoitsToList(points);
+            var temp = PointConverters.ConvertPoitsToList(points);
             var newList = new List<XyPair>();
 
             foreach (var point in temp)
             {
-                var convertedPoint = PointConverters.PointConverters.ToEtfPerforatedXyPair(point);
+                var convertedPoint = PointConverters.ToEtfPerforatedXyPair(point);
                 if (convertedPoint != null)
                 {
                     newList.Add(convertedPoint);
@@ -130,12 +129,12 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
             foreach (var reflexData in lines)
             {
-                var points = PointConverters.PointConverters.ConvertPoitsToList(reflexData.Points);
+                var points = PointConverters.ConvertPoitsToList(reflexData.Points);
                 var list = new List<XyPair>();
 
                 foreach (var point in points)
                 {
-                    var convertedPoint = PointConverters.PointConverters.ToReflexPoint(point);
+                    var convertedPoint = PointConverters.ToReflexPoint(point);
                     if (convertedPoint == null)
                     {
                         continue;
@@ -172,12 +171,12 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             var testCount = 0;
             foreach (var reflexDecayData in lines)
             {
-                var points = PointConverters.PointConverters.ConvertPoitsToList(reflexDecayData.Points);
+                var points = PointConverters.ConvertPoitsToList(reflexDecayData.Points);
                 var list = new List<XyPair>();
 
                 foreach (var point in points)
                 {
-                    var convertedPoint = PointConverters.PointConverters.ToTympPoint(point);
+                    var convertedPoint = PointConverters.ToTympPoint(point);
                     if (convertedPoint == null)
                     {
                         continue;
