@@ -162,9 +162,9 @@ namespace ValbeLia.GalvoTor
         private static void Start()
         {
             // Every device source picks up the saved clock-sync setting before it is started.
-            audiostarDeviceSource = new SpiritDeviceSource(usbVid, 16385, IxtadorInstruments.AudioStar) { UpdateDateTime = configuration.AutoUpdateDateTime };
-            tympstarDeviceSource = new SpiritDeviceSource(usbVid, 16386, IxtadorInstruments.TympStar) { UpdateDateTime = configuration.AutoUpdateDateTime };
-            pelloDeviceSource = new SpiritDeviceSource(usbVid, 16387, IxtadorInstruments.EarPro) { UpdateDateTime = configuration.AutoUpdateDateTime };
+            audiostarDeviceSource = new SpiritDeviceSource(usbVid, 16385, IxtadorInstruments.AudioStarPro) { UpdateDateTime = configuration.AutoUpdateDateTime };
+            tympstarDeviceSource = new SpiritDeviceSource(usbVid, 16386, IxtadorInstruments.TympStarPro) { UpdateDateTime = configuration.AutoUpdateDateTime };
+            pelloDeviceSource = new SpiritDeviceSource(usbVid, 16387, IxtadorInstruments.Pello) { UpdateDateTime = configuration.AutoUpdateDateTime };
 
 
             deviceList = new List<SpiritDeviceSource>
@@ -246,7 +246,7 @@ namespace ValbeLia.GalvoTor
             if (!configuration.EnableIxtador61DataPort)
                 return;
 
-            Ixtador61FacadeConnector = new FacadeConnector(IxtadorInstruments.AudioStar, configuration.Ixtador61ManualPortSetting, configuration.Ixtador61LastComPort);
+            Ixtador61FacadeConnector = new FacadeConnector(IxtadorInstruments.AudioStarPro, configuration.Ixtador61ManualPortSetting, configuration.Ixtador61LastComPort);
 
             ixtador61Facade = new Ixtador61Facade
             {
@@ -258,7 +258,7 @@ namespace ValbeLia.GalvoTor
             // its own STA thread because WPF windows need one.
             if (comPortBELDEVIA != null) return;
             var error = new Thread(() =>
-                                   ShowError(string.Format("{0} {1}" ,Resources.UnableToOpen61DataPortPhrase, comPortTympStar)));
+                                   ShowError(string.Format("{0} {1}" ,Resources.UnableToOpen61DataPortPhrase, comPortBELDEVIA)));
             error.SetApartmentState(ApartmentState.STA);
             error.Start();
         }

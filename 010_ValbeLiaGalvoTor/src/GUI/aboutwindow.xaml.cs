@@ -7,7 +7,7 @@ namespace ValbeLia.GalvoTor.GUI
     /// <summary>
     /// Interaction logic for AboutWindow.xaml
     /// </summary>
-    public partial class AboutWindow
+    internal partial class AboutWindow
     {
         public AboutWindow()
         {

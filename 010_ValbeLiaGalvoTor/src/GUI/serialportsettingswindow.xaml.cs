@@ -8,7 +8,7 @@ namespace ValbeLia.GalvoTor.GUI
     /// <summary>
     /// Interaction logic for SerialPortSettingsWindow.xaml
     /// </summary>
-    public partial class SerialPortSettingsWindow
+    internal partial class SerialPortSettingsWindow
     {
         public SerialPortSettingsWindow()
         {

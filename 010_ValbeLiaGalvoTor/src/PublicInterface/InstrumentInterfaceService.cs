@@ -345,7 +345,7 @@ namespace ValbeLia.GalvoTor.PublicInterface
         {
             // Every client is reached through the newer callback contract, whether or not it
             // registered as legacy.
-            using (var temp = (new ChannelFactory<IInstrumentPublicInterfaceCallbacks>(new NetNamedPipeBinding(), new EndpointAddress(@"net.pipe://localhost/InstrumentInterfaceService/Client_" + client))))
+            using (var temp = (new ChannelFactory<IInstrumentPublicInterfaceCallbacks>(new NetNamedPipeBinding(), new EndpointAddress(@"net.pipe://localhost/InstrumentInterfaceService/Client_" + client.ClientId))))
             {
                 var serverToClientChannel = temp.CreateChannel();
                 Action action = () => { serverToClientChannel.OnServerShuttingDown(); };
@@ -371,10 +371,10 @@ namespace ValbeLia.GalvoTor.PublicInterface
 
         public void Register(Guid clientId)
         {
-            // A legacy client is always subscribed to AudioStarProPlatinum. The Contains check
+            // A legacy client is always subscribed to AudioStarPro. The Contains check
             // only blocks a duplicate if ClientInformation defines equality; otherwise each call
             // adds another entry.
-            var clientInformation = new ClientInformation(clientId, IxtadorInstruments.AudioStarProPlatinum) { Legacy = true };
+            var clientInformation = new ClientInformation(clientId, IxtadorInstruments.AudioStarPro) { Legacy = true };
             if (!registeredClients.Contains(clientInformation))
             {
                 registeredClients.Add(clientInformation);
@@ -383,22 +383,22 @@ namespace ValbeLia.GalvoTor.PublicInterface
 
         public void RequestData(Guid clientId)
         {
-            RequestData(clientId, IxtadorInstruments.AudioStarProPlatinum);
+            RequestData(clientId, IxtadorInstruments.AudioStarPro);
         }
 
         public void ClearSession()
         {
-            ClearSession(IxtadorInstruments.AudioStarProPlatinum);
+            ClearSession(IxtadorInstruments.AudioStarPro);
         }
 
         public Version GetDeviceVersion()
         {
-            return GetinstrumentVersion(IxtadorInstruments.AudioStarProPlatinum);
+            return GetinstrumentVersion(IxtadorInstruments.AudioStarPro);
         }
 
         public string GetSerialNumber()
         {
-            return GetSerialNumber(IxtadorInstruments.AudioStarProPlatinum);
+            return GetSerialNumber(IxtadorInstruments.AudioStarPro);
         }
 
         public string GetInstrumentType()
@@ -408,12 +408,12 @@ namespace ValbeLia.GalvoTor.PublicInterface
 
         public string GetData()
         {
-            return GetData(IxtadorInstruments.AudioStarProPlatinum);
+            return GetData(IxtadorInstruments.AudioStarPro);
         }
 
         public bool IsConnected()
         {
-            return IsConnected(IxtadorInstruments.AudioStarProPlatinum);
+            return IsConnected(IxtadorInstruments.AudioStarPro);
         }
 
         public bool ServerReady()
@@ -579,12 +579,12 @@ namespace ValbeLia.GalvoTor.PublicInterface
 
         public void DisconnectInstrument(int timeout)
         {
-            DisconnectDevice(timeout, IxtadorInstruments.AudioStarProPlatinum);
+            DisconnectDevice(timeout, IxtadorInstruments.AudioStarPro);
         }
 
         public void ConnectInstrument()
         {
-            ConnectDevice(IxtadorInstruments.AudioStarProPlatinum);
+            ConnectDevice(IxtadorInstruments.AudioStarPro);
         }
 
         /// <summary>
