@@ -220,6 +220,8 @@ namespace ValbeLia.GalvoTor
             // Application.Exit.
             try
             {
+                if (Ixtador61FacadeConnector != null)
+                    Ixtador61FacadeConnector.Dispose();
                 Ixtador61FacadeConnector = null;
                 if (ixtador61Facade != null)
                 {

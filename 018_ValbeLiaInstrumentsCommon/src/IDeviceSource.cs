@@ -1,6 +1,5 @@
 namespace ValbeLia.Instruments.Common
 {
-    using System;
     using System.ComponentModel;
     using System.Xml.Linq;
     using ValbeLia.PublicInterface;
@@ -16,12 +15,8 @@ namespace ValbeLia.Instruments.Common
 
         string SerialNumber { get; }
 
-        Version FirmwareVersion { get; }
-
         XElement MostRecentSession { get; }
 
         void RefreshMostRecentSession();
-
-        string GetCurrentXmlSession();
     }
 }

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
-using AUDCommonCE.Enums;
 using Ixtador.Spirit.ClinicInformation.Interface;
 using ZALNERO.Common.GeneralHardware;
 using ZALNERO.Common.GeneralHardware.Audiometer;
@@ -79,9 +78,7 @@ namespace Stubs.Instrument
             get { return loadedFiles; }
         }
 
-        public byte[] LoadedWave { get; private set; }
-
-        public bool Playing { get; private set; }
+        private byte[] LoadedWave { get; set; }
 
         public IFreeFieldSetup FreeFieldSetup
         {
@@ -150,7 +147,6 @@ namespace Stubs.Instrument
         public void Stop()
         {
             Running = false;
-            Playing = false;
             var handler = EndMeasurement;
             if (handler != null)
             {
@@ -187,11 +183,9 @@ namespace Stubs.Instrument
                 return;
             }
 
-            Playing = true;
             ThreadPool.QueueUserWorkItem(state =>
             {
                 Thread.Sleep(50);
-                Playing = false;
                 var handler = PlayBackEnded;
                 if (handler != null)
                 {
@@ -202,24 +196,10 @@ namespace Stubs.Instrument
 
         public void PauseWave()
         {
-            Playing = false;
         }
 
         public void StopWave()
         {
-            Playing = false;
-        }
-
-        /// <summary>
-        /// The patient presses or releases the response button.
-        /// </summary>
-        public void Respond(PatientResponse response)
-        {
-            var handler = OnPatientResponse;
-            if (handler != null)
-            {
-                handler(response);
-            }
         }
     }
 

@@ -67,11 +67,6 @@ namespace Stubs.Instrument
             return sessionData.TryGetValue(slot, out data) ? data : null;
         }
 
-        public void SetSessionData(int slot, string data)
-        {
-            sessionData[slot] = data;
-        }
-
         public void UpdateSessionData(string data)
         {
             sessionData[1] = data;

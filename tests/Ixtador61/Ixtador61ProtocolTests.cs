@@ -137,22 +137,14 @@ namespace GalvoTor.Tests.Ixtador61
 		}
 
 		[Fact]
-		public void NackIsFramedWithItsChecksum()
-		{
-			server.SendMessage(ErrorMessage.Nack);
-
-			// ':' + '4' + '1' + '0' = 0x3A + 0x34 + 0x31 + 0x30 = 0xCF.
-			Assert.Equal(":410CF\r\n", ReadFrame());
-		}
-
-		[Fact]
-		public void ChannelFramesInputBetweenColonAndLineFeedAndSendsAckUnframed()
+		public void ChannelFramesInputAndSendsAckUnframedAndNackWithItsChecksum()
 		{
 			var message = (PushbuttonCodeMessage)ClientSends("noise:5471\n");
 			Assert.True(message.IsCommand(PushbuttonCodeMessage.Command.TransferShortDataRecord16));
 
 			server.SendMessage(Server.AckMessage);
 			server.SendMessage(ErrorMessage.Nack);
+			// The Nack's checksum: ':' + '4' + '1' + '0' = 0x3A + 0x34 + 0x31 + 0x30 = 0xCF.
 			Assert.Equal("\u0006:410CF\r\n", ReadFrame());
 		}
 

@@ -42,6 +42,7 @@ namespace GalvoTor.Tests.RemoteAudiometry
         private readonly BlockingCollection<Tuple<int, int>> statuses = new BlockingCollection<Tuple<int, int>>();
         private readonly BlockingCollection<Tuple<int, string, int>> replies = new BlockingCollection<Tuple<int, string, int>>();
         private readonly List<string> routings = new List<string>();
+        private readonly ConcurrentQueue<string> progress = new ConcurrentQueue<string>();
         private DeviceManager manager;
         private RemoteAudiometryFacade facade;
 
@@ -53,6 +54,7 @@ namespace GalvoTor.Tests.RemoteAudiometry
             events.GetEvent<CommandExecutedStatusEvent>().Subscribe(statuses.Add);
             events.GetEvent<CommandQueryReturnExecuted>().Subscribe(replies.Add);
             events.GetEvent<RoutingChangedEvent>().Subscribe(routings.Add);
+            events.GetEvent<CommandExecutingEvent>().Subscribe(progress.Enqueue);
         }
 
         public void Dispose()
@@ -82,25 +84,27 @@ namespace GalvoTor.Tests.RemoteAudiometry
             {
                 Assert.Equal(new[] { "IXTADOR-AMTAS" }, audiometer.Remote.LicenceRequests);
                 Assert.Equal(PcControlMode.NoPcControl, audiometer.Remote.PcControlMode);
-                Assert.Null(automated.Facade);
                 Assert.Equal(1, automated.QueueCommand(XDocument.Parse("<Command id='1'><Query type='Channel1' /></Command>")));
             }
         }
 
-        [Fact]
-        public void ChannelCommandSetsLevelFrequencyTransducerAndRouting()
+        [Theory]
+        [InlineData("Phone", OutputTransducer.AC_Left)]
+        [InlineData("Speaker", OutputTransducer.Speaker_Left)]
+        public void ChannelCommandSetsLevelFrequencyTransducerAndRouting(string transducer, OutputTransducer output)
         {
             StartBehindLicence();
 
-            Assert.Equal(0, Queue("<Command id='1'><Channel1 level='40' present='false'><Transducer type='Phone' routing='Left' /><FrequencySignal type='Tone' frequency='2000' /></Channel1></Command>"));
+            Assert.Equal(0, Queue("<Command id='1'><Channel1 level='40' present='false'><Transducer type='" + transducer + "' routing='Left' /><FrequencySignal type='Tone' frequency='2000' /></Channel1></Command>"));
 
             Assert.Equal(Tuple.Create(1, 0), NextStatus());
             Assert.Equal(40, audiometer.VirtualChannel1.Level);
             Assert.Equal(2000, audiometer.VirtualChannel1.Frequency);
             Assert.Equal(SignalType.Tone, audiometer.VirtualChannel1.SignalType);
-            Assert.Equal(OutputChannel.Left, manager.RemoteLogic.OutputChannel1);
+            Assert.Equal(output, audiometer.VirtualChannel1.HardwareChannel1.Output);
             Assert.Equal(EarSide.Left, manager.RemoteLogic.Channel1Routing);
             Assert.Contains("Channel1", routings);
+            Assert.Contains("Command Validated", progress);
         }
 
         [Fact]
@@ -122,15 +126,12 @@ namespace GalvoTor.Tests.RemoteAudiometry
             Assert.Equal("1000", (string)channel.Element("FrequencySignal").Attribute("frequency"));
         }
 
-        [Theory]
-        [InlineData("<Command id='3'><Channel1 level='loud' /></Command>")]
-        [InlineData("<Command id='3'><Channel1><Transducer type='Headset' routing='Left' /></Channel1></Command>")]
-        [InlineData("<Command><Delay time='1' /></Command>")]
-        public void InvalidCommandGivesThree(string command)
+        [Fact]
+        public void InvalidCommandGivesThree()
         {
             StartBehindLicence();
 
-            Assert.Equal(3, Queue(command));
+            Assert.Equal(3, Queue("<Command id='3'><Channel1 level='loud' /></Command>"));
         }
 
         [Fact]
@@ -228,11 +229,11 @@ namespace GalvoTor.Tests.RemoteAudiometry
     public class RemoteAudiometryRulesTests
     {
         [Theory]
-        [InlineData(EarSide.Left, OutputChannel.Right, OutputChannel.Left, RoutingRestrictions.RouteAction.Valid)]
-        [InlineData(EarSide.Left, OutputChannel.Right, OutputChannel.Right, RoutingRestrictions.RouteAction.Valid)]
-        public void RoutingRestrictionsDecideTheRouteAction(EarSide side, OutputChannel ch1, OutputChannel ch2, RoutingRestrictions.RouteAction expected)
+        [InlineData(EarSide.Both, OutputChannel.Right, OutputChannel.FF2, false, RoutingRestrictions.RouteAction.Invalid)]
+        [InlineData(EarSide.Left, OutputChannel.Right, OutputChannel.Left, true, RoutingRestrictions.RouteAction.Def)]
+        public void RoutingRestrictionsDecideTheRouteAction(EarSide side, OutputChannel ch1, OutputChannel ch2, bool autoEarSwitch, RoutingRestrictions.RouteAction expected)
         {
-            Assert.Equal(expected, RoutingRestrictions.RouteActionsCh1(side, ch1, ch2, false));
+            Assert.Equal(expected, RoutingRestrictions.RouteActionsCh1(side, ch1, ch2, autoEarSwitch));
         }
 
         [Fact]

@@ -70,11 +70,14 @@ namespace GalvoTor.Tests.Tympanometry
 			Assert.Equal(AdmittanceStatus.Y, diagnostic.AdmittanceStatus);
 		}
 
+		/// <summary>
+		/// Version 1.0 records carry no version stamp.
+		/// </summary>
 		[Fact]
 		public void AVersion10RecordTakesItsYAxisRangeFromTheStoredScale()
 		{
 			var record = DictionaryRecord.Of(CreateTest());
-			record.Values["Version"] = "1.0";
+			record.Values.Remove("Version");
 			record.Values["YAxisScale"] = YAxisScale.Scale3;
 
 			var restored = new DiagnosticTympanometry(SourceOf(record));

@@ -3,5 +3,5 @@ namespace AUDCommonCE.Enums
   /// <summary>
   /// The default value 0 is InsertMasking, not Off.
   /// </summary>
-  public enum BoneMasking { InsertMasking, InsertPhones, HeadPhones, Off, BehindHeadphones = HeadPhones, AutoOff = Off }
+  public enum BoneMasking { InsertMasking, InsertPhones, HeadPhones, Off, BehindHeadphones = InsertMasking, AutoOff = Off }
 }

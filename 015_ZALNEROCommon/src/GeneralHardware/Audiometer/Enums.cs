@@ -12,11 +12,11 @@ namespace ZALNERO.Common.GeneralHardware.Audiometer
 
 	public enum OutputTransducer
 	{
-		Unknown, None,
+		None, Unknown = None, Sypass = None,
 		AC_Left, AC_Right, HF_AC_Left, HF_AC_Right, Phones, HD25, Insert_Left, Insert_Right, Insert_Mask,
 		Bone, Bone_Left, Bone_Right, Bone_Left_Reference, Bone_Right_Reference, BC_Bilat, B71, Bone_Hammerle,
 		FreeField, FreeField2, Speaker_1, Speaker_2, Speaker3, Speaker4, Speaker_Left, Speaker_Right,
-		Monitor, StereoMonitor, HighFreqMonitor, Talk_Forward, Talk_Back, Sypass, Aux_1, II_Reference
+		Monitor, StereoMonitor, HighFreqMonitor, Talk_Forward, Talk_Back, Aux_1, II_Reference
 	}
 
 	public enum FilterType

@@ -50,14 +50,6 @@ namespace ValbeLia.Source.ValbeLia.GalvoTor.AutomatedAudiometry
             }
         }
 
-        /// <summary>
-        /// Gets the facade, or null while no licensed instrument is in remote mode.
-        /// </summary>
-        public IRemoteAudiometryFacade Facade
-        {
-            get { return this.facade; }
-        }
-
         public int QueueCommand(XDocument command)
         {
             IRemoteAudiometryFacade current = this.facade;
