@@ -128,7 +128,8 @@ namespace GalvoTor.Tests.Devices
             xml.Save(file);
             instrument.RequestPatientList();
             Assert.Equal(xml.InnerXml, Next(received));
-            Assert.False(File.Exists(file));
+            // The file is deleted after the list is sent.
+            Assert.True(SpinWait.SpinUntil(() => !File.Exists(file), 5000));
         }
 
         [Fact]
@@ -152,7 +153,8 @@ namespace GalvoTor.Tests.Devices
             Assert.Equal("Female", (string)patients[0].Element("Gender"));
             Assert.Equal("Short", (string)patients[1].Element("LastName"));
             Assert.Null(patients[1].Element("Email"));
-            Assert.False(File.Exists(file));
+            // The file is deleted after the list is sent.
+            Assert.True(SpinWait.SpinUntil(() => !File.Exists(file), 5000));
         }
 
         [Theory]
