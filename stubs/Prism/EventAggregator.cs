@@ -44,45 +44,30 @@ namespace Microsoft.Practices.Prism.PubSubEvents
 	}
 
 	/// <summary>
-	/// Identifies one subscription, for Unsubscribe.
-	/// </summary>
-	public class SubscriptionToken
-	{
-	}
-
-	/// <summary>
 	/// An event with a payload of type <typeparamref name="TPayload"/>; subscribers are called
 	/// synchronously on the publishing thread.
 	/// </summary>
 	public class PubSubEvent<TPayload> : EventBase
 	{
-		private readonly List<KeyValuePair<SubscriptionToken, Action<TPayload>>> subscribers = new List<KeyValuePair<SubscriptionToken, Action<TPayload>>>();
+		private readonly List<Action<TPayload>> subscribers = new List<Action<TPayload>>();
 
-		public SubscriptionToken Subscribe(Action<TPayload> action)
+		public void Subscribe(Action<TPayload> action)
 		{
-			var token = new SubscriptionToken();
 			lock (subscribers)
-				subscribers.Add(new KeyValuePair<SubscriptionToken, Action<TPayload>>(token, action));
-			return token;
+				subscribers.Add(action);
 		}
 
 		public void Unsubscribe(Action<TPayload> action)
 		{
 			lock (subscribers)
-				subscribers.RemoveAll(s => s.Value == action);
-		}
-
-		public void Unsubscribe(SubscriptionToken token)
-		{
-			lock (subscribers)
-				subscribers.RemoveAll(s => s.Key == token);
+				subscribers.Remove(action);
 		}
 
 		public void Publish(TPayload payload)
 		{
 			List<Action<TPayload>> actions;
 			lock (subscribers)
-				actions = subscribers.ConvertAll(s => s.Value);
+				actions = new List<Action<TPayload>>(subscribers);
 			foreach (var action in actions)
 				action(payload);
 		}

@@ -25,7 +25,7 @@ namespace VSPortLib
         /// <summary>
         /// Names the folder the ports are published in.
         /// </summary>
-        public const string FolderVariable = "VSPORT_DIR";
+        private const string FolderVariable = "VSPORT_DIR";
 
         private const int O_RDWR = 2;
         private const int O_NOCTTY = 0x100;
@@ -78,7 +78,7 @@ namespace VSPortLib
         /// <summary>
         /// The folder ports are published in.
         /// </summary>
-        public static string PortFolder
+        private static string PortFolder
         {
             get
             {

@@ -34,10 +34,5 @@ namespace AUDCommonCE.SpeechWaveData
     /// Gets a value indicating whether the fragment uses the sentence format.
     /// </summary>
     public bool WaveType { get; private set; }
-
-    /// <summary>
-    /// Gets or sets the state of the fragment.
-    /// </summary>
-    public SpeechFragmentState State { get; set; }
   }
 }

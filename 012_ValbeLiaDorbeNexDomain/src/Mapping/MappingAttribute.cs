@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace ValbeLia.DorbeNex.Domain.Mapping
 {
@@ -12,9 +11,6 @@ namespace ValbeLia.DorbeNex.Domain.Mapping
     {
         public MappingAttribute(params Type[] mappings)
         {
-            Mappings = mappings ?? new Type[0];
         }
-
-        public IEnumerable<Type> Mappings { get; private set; }
     }
 }

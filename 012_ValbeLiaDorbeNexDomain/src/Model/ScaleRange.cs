@@ -9,7 +9,6 @@ namespace ValbeLia.DorbeNex.Domain.Model
     /// </summary>
     public class ScaleRange
     {
-        public const string Moniker = "ScaleRange";
         public const string MinimumPropertyName = "Minimum";
         public const string MaximumPropertyName = "Maximum";
 
