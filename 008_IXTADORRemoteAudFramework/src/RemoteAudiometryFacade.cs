@@ -29,6 +29,7 @@ namespace IXTADOR.RemoteAudFramework
 
 		public void QueueCommand(string command)
 		{
+			QueueCommand(XDocument.Parse(command));
 		}
 
 		/// <summary>

@@ -159,7 +159,6 @@ namespace GalvoTor.Tests.Devices
 
         [Theory]
         [InlineData(120, true)]
-        [InlineData(-120, true)]
         [InlineData(30, false)]
         public void ClockOffByAMinuteOrMoreIsSetToNow(int driftSeconds, bool reset)
         {

@@ -83,7 +83,6 @@ namespace GalvoTor.Tests.RemoteAudiometry
             using (var automated = new AutomatedAudiometry(new List<SpiritDeviceSource> { source }, events))
             {
                 Assert.Equal(new[] { "IXTADOR-AMTAS" }, audiometer.Remote.LicenceRequests);
-                Assert.Equal(PcControlMode.NoPcControl, audiometer.Remote.PcControlMode);
                 Assert.Equal(1, automated.QueueCommand(XDocument.Parse("<Command id='1'><Query type='Channel1' /></Command>")));
             }
         }

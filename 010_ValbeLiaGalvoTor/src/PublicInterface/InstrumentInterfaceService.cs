@@ -508,7 +508,7 @@ namespace ValbeLia.GalvoTor.PublicInterface
 
         public List<IxtadorInstruments> GetConnectedInstruments()
         {
-            return new List<IxtadorInstruments>();
+            return spiritDeviceSources.Where(x => x.IsEnabled).Select(x => x.Instrument).ToList();
         }
 
         /// <summary>
