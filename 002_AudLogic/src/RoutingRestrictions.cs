@@ -287,7 +287,7 @@ namespace AudLogic
                     // check the route action for the other ear side;
                     // if that is valid as well, the default route is used
                     EarSide lOtherEarSide = ( requestedRoutingSide == EarSide.Left) ? EarSide.Right : EarSide.Left;
-                    lOutputToXducerGroup2 = RoutingRestrictions.OutputToXducerGroup(outputChannel1, lOtherEarSide, true);
+                    lOutputToXducerGroup1 = RoutingRestrictions.OutputToXducerGroup(outputChannel1, lOtherEarSide, true);
                     RouteAction lCh2RActOtherEarSide = Ch2RouteActionArrayNormalMode[lOutputToXducerGroup1, lOutputToXducerGroup2];
                     // The downgrade to Def happens only when the second lookup is also Valid.
                     if (lCh2RActOtherEarSide == RouteAction.Valid)
