@@ -317,18 +317,18 @@ namespace AudLogic
                             switch (OutputChannel1.GetEarSide())
                             {
                                 case EarSide.Right:
-                                    // Here channel 1 is written through the field while channel 2
-                                    // goes through its property. The resulting pair does not
+                                    // Here both channels are written through their properties,
+                                    // so each routes its own hardware. The resulting pair does not
                                     // depend on channel 2's prior ear.
-                                    outputChannel1 = OutputChannel.VIAS_R;
+                                    OutputChannel1 = OutputChannel.VIAS_R;
                                     OutputChannel2 = OutputChannel.VIAS_L;
                                     break;
                                 case EarSide.Left:
-                                    outputChannel1 = OutputChannel.VIAS_L;
+                                    OutputChannel1 = OutputChannel.VIAS_L;
                                     OutputChannel2 = OutputChannel.VIAS_R;
                                     break;
                                 default:
-                                    outputChannel1 = OutputChannel.VIAS_R;
+                                    OutputChannel1 = OutputChannel.VIAS_R;
                                     OutputChannel2 = OutputChannel.VIAS_L;
                                     break;
                             }
@@ -646,6 +646,7 @@ namespace AudLogic
 
                     audiometer.VirtualChannel2.HardwareChannel3.ToneSwitch = ToneSwitchChannel2;
 
+                    UpdateMaxIntensities(Channel.Ch2);
                     UpdateIntensictyChannel2(IntensityChannel2);
 
                     if (!editMode)
@@ -846,7 +847,7 @@ namespace AudLogic
                 extendedRangeChannel1 = false;
             }
             // Only turn it on if it was off
-            else if (!extendedRangeChannel1)
+            else if (!extendedRangeChannel1 && audiometer != null)
             {
                 if (extendedRangeShouldBeOn)
                 {
@@ -952,7 +953,7 @@ namespace AudLogic
                 // store value
                 extendedRangeChannel2 = false;
             }
-            else if (!extendedRangeChannel2)
+            else if (!extendedRangeChannel2 && audiometer != null)
             {
                 if (shouldBeOn)
                 {
@@ -1354,7 +1355,7 @@ namespace AudLogic
 
         private void BuildCalibratedOutputList(IGeneralHardware hardware, IAudiometer audiometer)
         {
-            ICalibrationSetup calibWacther = hardware.GetInterface<ICalibrationSetup>();
+            ICalibrationSetup calibWacther = hardware != null ? hardware.GetInterface<ICalibrationSetup>() : null;
 
             if (calibWacther != null && (audiometer != null))
             {
@@ -1616,6 +1617,7 @@ namespace AudLogic
                     case OutputTransducer.Talk_Forward:
                         outputs.Add(OutputChannel.VSPRIAR);
                         break;
+                    case OutputTransducer.FreeField:
                     case OutputTransducer.StereoMonitor:
                     case OutputTransducer.HighFreqMonitor:
                     case OutputTransducer.Speaker_1:
