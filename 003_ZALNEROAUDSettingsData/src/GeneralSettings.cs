@@ -370,11 +370,9 @@ namespace ZALNERO.AUD.SettingsData
 
                         if (key != null && value != null)
                         {
-                            // Dictionary.Add throws ArgumentException on a duplicate key. That
-                            // happens if the file repeats a Key, or if settings are loaded twice
-                            // into the same instance, because the dictionary is never cleared
-                            // before loading.
-                            functionKeyShortcuts.Add(key, value);
+                            // Indexer assignment overwrites an existing key, so a repeated Key in
+                            // the file or a second load into the same instance keeps the last value.
+                            functionKeyShortcuts[key] = value;
                         }
                     }
 
@@ -464,7 +462,7 @@ namespace ZALNERO.AUD.SettingsData
 
                         if (key != null && value != null)
                         {
-                            functionKeyShortcuts.Add(key, value);
+                            functionKeyShortcuts[key] = value;
                         }
                     }
 
