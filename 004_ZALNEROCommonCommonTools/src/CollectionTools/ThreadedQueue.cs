@@ -151,8 +151,9 @@ namespace ZALNERO.Common.CommonTools.CollectionTools
 				}
 				// Handlers run outside the lock, so Enqueue is not blocked while an item is
 				// handled.
-				if (item != null && onDequeue != null)
-					onDequeue(item);
+				DequeueDelegate handler = onDequeue;
+				if (item != null && handler != null)
+					handler(item);
 
 				// One Set can cover several Enqueue calls, so signal again rather than wait out
 				// the timeout for the remaining items.
