@@ -114,6 +114,10 @@ namespace ValbeLia.Instruments.Legacy.Communication
                 lastReceivedMessage = message;
                 MessageReceivedEvent(message);
             }
+            catch (Exception e)
+            {
+                Logger.Warn("MessageReceivedEvent handler failed", e);
+            }
             finally
             {
                 // Dequeue and re-schedule happen even if a handler throws, otherwise later
@@ -169,19 +173,29 @@ namespace ValbeLia.Instruments.Legacy.Communication
             var memoryStream = new MemoryStream(256);
             using (var streamWriter = new StreamWriter(memoryStream, Encoding.ASCII))
             {
-                if (message is IOutOfBandMessage)
-                    message.Encode(streamWriter);
-                else
+                try
                 {
-                    streamWriter.Write(outgoingBeginToken);
-                    message.Encode(streamWriter);
-                    // Flush before taking the bytes, so the checksum covers the begin token and
-                    // the encoded body but not the checksum itself or the end token.
+                    if (message is IOutOfBandMessage)
+                        message.Encode(streamWriter);
+                    else
+                    {
+                        streamWriter.Write(outgoingBeginToken);
+                        message.Encode(streamWriter);
+                        // Flush before taking the bytes, so the checksum covers the begin token and
+                        // the encoded body but not the checksum itself or the end token.
+                        streamWriter.Flush();
+                        streamWriter.Write(CalculateAndEncodeChecksum(memoryStream.ToArray()));
+                        streamWriter.Write(outgoingEndToken);
+                    }
                     streamWriter.Flush();
-                    streamWriter.Write(CalculateAndEncodeChecksum(memoryStream.ToArray()));
-                    streamWriter.Write(outgoingEndToken);
                 }
-                streamWriter.Flush();
+                catch (Exception e)
+                {
+                    // The message is dropped and the next queued one is sent, so the queue keeps moving.
+                    Logger.Warn("Encoding of outgoing message failed", e);
+                    SendNextMessage();
+                    return;
+                }
                 writer.Send(memoryStream.ToArray());
                 if (Logger.IsDebugEnabled)
                 {
