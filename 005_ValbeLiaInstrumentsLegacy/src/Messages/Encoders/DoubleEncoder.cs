@@ -33,7 +33,7 @@ namespace ValbeLia.Instruments.Legacy.Messages.Encoders
         /// </summary>
         public void Encode(TextWriter textWriter, double value)
         {
-            var intValue = Math.Abs((int)(value / scale));
+            var intValue = Math.Abs((int)((decimal)value / (decimal)scale));
             textWriter.Write(
                 value < 0 ? "-" + StringUtil.TrimPad(intValue.ToString("G"), numberOfCharacters - 1) : StringUtil.TrimPad(intValue.ToString("G"), numberOfCharacters));
         }
