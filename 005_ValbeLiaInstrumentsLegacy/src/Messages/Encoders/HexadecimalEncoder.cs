@@ -53,9 +53,14 @@ namespace ValbeLia.Instruments.Legacy.Messages.Encoders
         {
             if (textReader == null)
                 return 0;
-            // Parsed as a short, so four hex digits fill its 16 bits and "FFFF" decodes to -1.
-            return short.Parse(StreamUtil.ReadCharacters(textReader, numberOfCharacters),
-                               NumberStyles.AllowLeadingWhite | NumberStyles.AllowHexSpecifier);
+            // From four digits up, parsed as a two's complement value numberOfCharacters digits wide, so
+            // "FFFF" decodes to -1; narrower fields are unsigned.
+            long value = long.Parse(StreamUtil.ReadCharacters(textReader, numberOfCharacters),
+                                    NumberStyles.AllowLeadingWhite | NumberStyles.AllowHexSpecifier);
+            int bits = 4 * numberOfCharacters;
+            if (bits >= 16 && bits < 32 && (value & (1L << (bits - 1))) != 0)
+                value -= 1L << bits;
+            return unchecked((int)value);
         }
     }
 }
