@@ -41,7 +41,7 @@ namespace ValbeLia.Instruments.Legacy.Messages.Encoders
 		{
 			// The value is zero-padded to the width and then fitted with TrimPad, so 42 in a width
 			// of four is written as "0042".
-			textWriter.Write(value == null ? nullStandIn : (value.Value).ToString("D" + numberOfCharacters).TrimPad(numberOfCharacters));
+			textWriter.Write(value == null ? nullStandIn : (value.Value).ToString("D" + (value.Value < 0 ? Math.Max(numberOfCharacters - 1, 0) : numberOfCharacters)).TrimPad(numberOfCharacters));
 		}
 
 		public int? Decode(TextReader textReader)
