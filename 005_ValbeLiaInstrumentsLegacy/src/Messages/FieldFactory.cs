@@ -314,8 +314,8 @@ namespace ValbeLia.Instruments.Legacy.Messages
 		{
 			try
 			{
-				// For a width of three this returns 1000.
-				var power = Math.Pow(10, fieldSize);
+				// For a width of three this returns 999.
+				var power = Math.Pow(10, fieldSize) - 1;
 				return Convert.ToInt32(Math.Truncate(power));
 			}
 			catch (OverflowException)
@@ -349,14 +349,12 @@ namespace ValbeLia.Instruments.Legacy.Messages
 			var isEqual = true;
 			var thisEnumerator = fields.GetEnumerator();
 			var thatEnumerator = that.fields.GetEnumerator();
-			// The other object's enumerator is advanced without checking its result, so the
-			// comparison is driven only by this object's field count.
+			// Both enumerators are advanced together, and the field counts must match as well.
 			while (isEqual && thisEnumerator.MoveNext())
 			{
-				thatEnumerator.MoveNext();
-				isEqual = thisEnumerator.Current.Equals(thatEnumerator.Current);
+				isEqual = thatEnumerator.MoveNext() && thisEnumerator.Current.Equals(thatEnumerator.Current);
 			}
-			return isEqual;
+			return isEqual && !thatEnumerator.MoveNext();
 		}
 
 		public override int GetHashCode()
