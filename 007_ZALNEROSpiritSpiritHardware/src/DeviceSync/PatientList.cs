@@ -100,8 +100,19 @@ namespace ZALNERO.Spirit.SpiritHardware.DeviceSync
             {
                 // Folders whose names do not split into at least three parts are ignored.
                 var ids = Patient.GetIdsFromPath(path + patientPath);
-                if (ids != null)
-                    yield return new Patient(path + patientPath, ids, fileHandler);
+                if (ids == null)
+                    continue;
+                Patient patient;
+                try
+                {
+                    patient = new Patient(path + patientPath, ids, fileHandler);
+                }
+                catch (FormatException)
+                {
+                    // Folders whose ids do not parse are ignored as well.
+                    continue;
+                }
+                yield return patient;
             }
         }
     }
