@@ -222,11 +222,14 @@ namespace IXTADOR.RemoteAudFramework.IXTADOR.RemoteConnection
                
                 RemoteLogic = new Models.RemoteTestLogic(Device, Audiometer);
 
-                // When this check fails the method returns false, yet IsConnected is already true
-                // and the handler is already attached.
+                // When this check fails the method returns false after detaching the handler,
+                // clearing IsConnected and returning the device to attended mode.
                 if(!RemoteLogic.HighFrequencyCalibrated())
                 {
                     IsHighFreqCalibrated = false;
+                    Device.ConnectionLost -= DeviceOnConnectionLost;
+                    IsConnected = false;
+                    pcControlMode.PcControlMode = PcControlMode.Attended;
                     return false;
                 }
 
