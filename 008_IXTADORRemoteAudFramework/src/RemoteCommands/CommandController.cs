@@ -29,10 +29,11 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
         }
 
         /// <summary>
-        /// This constructor leaves the factory null, so calling LoadCommand after it throws.
+        /// Default AUD command type, keeping the given event aggregator.
         /// </summary>
         public CommandController(IEventAggregator aeventAggregator)
         {
+            commandFactory = new CommandFactory();
             eventAggregator = aeventAggregator;
         }
 
