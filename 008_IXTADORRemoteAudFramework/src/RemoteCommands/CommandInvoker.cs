@@ -110,7 +110,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
         /// Static, so every invoker in the process shares one wait flag; it is set before
         /// presenting speech and cleared by the playback-ended callback on another thread.
         /// </summary>
-        private static bool waitForCallback;
+        private static volatile bool waitForCallback;
         private static bool WaitForCallback
         {
             get
