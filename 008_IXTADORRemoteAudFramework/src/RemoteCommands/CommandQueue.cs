@@ -14,9 +14,9 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
         private const int InvalidCommand = 3;
 
         /// <summary>
-        /// Static, so disposing any queue stops the worker loops of every queue in the process.
+        /// Per instance, so disposing a queue stops only that queue's worker loop.
         /// </summary>
-        private static bool continueProcessing = true;
+        private volatile bool continueProcessing = true;
 
         private Thread commandProcesser;
         private ICommandInvoker commandInvoker;
