@@ -44,15 +44,37 @@ namespace GalvoTor.Tests.DataPorts
   </Session>
 </Client>";
 
+		// A free-field tone with masking, added to the same thresholds, in a session without speech data.
+		private const string FreeFieldTone =
+@"<Tone>
+        <Earside>Right</Earside>
+        <ConductionTypes>FF</ConductionTypes>
+        <MeasurementType>HL</MeasurementType>
+        <SignalTypeMasking>Undefined</SignalTypeMasking>
+        <THCondidtion>Unaided</THCondidtion>
+        <TonePoint>
+          <Frequency>1000</Frequency>
+          <StatusUT>Heard</StatusUT>
+          <IntensityUT>30</IntensityUT>
+          <StatusMT>Heard</StatusMT>
+          <IntensityMT>35</IntensityMT>
+          <IntensityMTMasked>50</IntensityMTMasked>
+        </TonePoint>
+      </Tone>
+    </PureTone>";
+
 		public Ixtador61PortTests()
 		{
 			PortClient.UseTestFolder();
 		}
 
-		[Fact]
-		public void TheClientGetsTheUnitIdAndTheSessionsTestBattery()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void TheClientGetsTheUnitIdAndTheSessionsTestBattery(bool freeFieldWithoutSpeech)
 		{
-			using (var audioStar = new SimulatedSource(16385, IxtadorInstruments.AudioStarPro, Session))
+			var session = freeFieldWithoutSpeech ? Session.Replace("<SpeechData />", "").Replace("</PureTone>", FreeFieldTone) : Session;
+			using (var audioStar = new SimulatedSource(16385, IxtadorInstruments.AudioStarPro, session))
 			using (var port = new Ixtador61Port(audioStar))
 			using (var client = new PortClient(port.Connector.LastSerialPortName))
 			{
@@ -67,6 +89,8 @@ namespace GalvoTor.Tests.DataPorts
 					.Single(test => test.Ear == Ear.Right && test.ConductionType == ConductionType.Air);
 				Assert.Equal(new[] { 1000.0, 4000.0 }, rightAir.Details.Select(detail => detail.Frequency.Value));
 				Assert.Equal(new[] { 25.0, 40.0 }, rightAir.Details.Select(detail => detail.TestEarLevel.Value));
+				Assert.DoesNotContain(((TestBattery<Audiometry>)battery).Tests.OfType<SoundAudiometry>(),
+					test => test.ConductionType == ConductionType.Bone && test.Details.Any());
 			}
 		}
 

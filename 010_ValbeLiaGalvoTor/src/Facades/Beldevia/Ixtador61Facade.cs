@@ -241,6 +241,10 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
             var audiostarXmlNamespace = XNamespace.Get("uuid:ee2fbfd9-47a5-4dc8-a9eb-42d9995802ab");  
             var session = xElement.Element(audiostarXmlNamespace + SessionMoniker);
             var speechData = session.Element(audiostarXmlNamespace + "SpeechData");
+            if (speechData == null)
+            {
+                return;
+            }
 
             // The last Speech element in document order is treated as the most recent result. Each
             // Speech element must carry Earside and MeasurementType elements, or the Value reads
@@ -504,17 +508,17 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
                                                 var intensityMtMaskedMeasurement = new Measurement(
                                                         element.Element(audiostarXmlNamespace + IntensityMtMaskedMoniker).Value.Convert(),
                                                         statusMt != HeardValue);
-                                                // When the masking-ear status is defined, its
-                                                // intensity replaces the test-ear value written just
-                                                // above. The unmasked reading therefore survives
-                                                // only for points where StatusMT is Undefined.
+                                                // When the masking-ear status is defined for air or
+                                                // bone conduction, its intensity replaces the test-ear
+                                                // value written just above. There the unmasked reading
+                                                // survives only for points where StatusMT is Undefined.
                                                 if (conductionType == AirConductionValue)
                                                 {
                                                     // Air conduction masking
                                                     pureToneData.AirConductionTestEar = intentsityMtMeasurement;
                                                     pureToneData.AirConductionMaskingEar = intensityMtMaskedMeasurement;
                                                 }
-                                                else
+                                                else if (conductionType == BoneConductionValue)
                                                 {
                                                     // Bone conduction masking
                                                     pureToneData.BoneConductionTestEar = intentsityMtMeasurement;
@@ -607,17 +611,17 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
                                         var intensityMtMaskedMeasurement = new Measurement(
                                                 element.Element(audiostarXmlNamespace + IntensityMtMaskedMoniker).Value.Convert(),
                                                 statusMt != HeardValue);
-                                        // When the masking-ear status is defined, its intensity
-                                        // replaces the test-ear value written just above. The
-                                        // unmasked reading therefore survives only for points
-                                        // where StatusMT is Undefined.
+                                        // When the masking-ear status is defined for air or bone
+                                        // conduction, its intensity replaces the test-ear value
+                                        // written just above. There the unmasked reading survives
+                                        // only for points where StatusMT is Undefined.
                                         if (conductionType == AirConductionValue)
                                         {
                                             // Air conduction masking
                                             pureToneData.AirConductionTestEar = intentsityMtMeasurement;
                                             pureToneData.AirConductionMaskingEar = intensityMtMaskedMeasurement;
                                         }
-                                        else
+                                        else if (conductionType == BoneConductionValue)
                                         {
                                             // Bone conduction masking
                                             pureToneData.BoneConductionTestEar = intentsityMtMeasurement;
