@@ -78,9 +78,14 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
       // with '0'.
       intensityUnit = ObjectUtil.EqualsOneOf(activatorStimulus, new[] { Stimulus.AcousticThreshold, Stimulus.Broadband }) ? '2' : '0';
 
-      // ToReflexPoint returns null for a short or unparsable Peak string, and the next line then
-      // throws NullReferenceException.
+      // ToReflexPoint returns null for a short or unparsable Peak string; the line is then left
+      // out and GetMessagePart returns null.
       PointConverters.ReflexTracePoint reflexTracePoint = PointConverters.ToReflexPoint(reflexData.Peak);
+      if (reflexTracePoint == null)
+      {
+        lineDataHeader = null;
+        return;
+      }
       double amplitude = ImmittanceCalculator.GetImmittance(reflexTracePoint.Impedance, reflexTracePoint.Phase, admittance);
 
       trace1Intensity = reflexData.IntensityLevel;
