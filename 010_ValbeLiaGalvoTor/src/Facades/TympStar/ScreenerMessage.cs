@@ -30,13 +30,13 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
          ScreenerData screenerData)
          : base(client, 8, 1, screenerData.EarSide)
       {
-         // Throws if the tympanometry data set or its first group's items are empty, because First
-         // is used, not FirstOrDefault.
+         // Throws if the tympanometry data set is empty, because First is used, not FirstOrDefault.
+         // A group without items leaves the start pressure 0.
          var group = screenerData.TympanometryDataSet.First();
-         var row = group.Items.First();
+         var row = group.Items.FirstOrDefault();
 
          probeTone = screenerData.ProbeToneFrequency;
-         startPressure = row.StartPressure;
+         startPressure = row == null ? 0 : row.StartPressure;
          baselineStatus = group.Compensated;
 
          var gradient = client.Session.TestDataSettings.TympanometryDataSettings.Gradient;
@@ -60,9 +60,6 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
          var ecv = maxRow == null ? 0 : maxRow.Volume;
          // The volume is sent in thousandths as an integer, e.g. 1.25 becomes "1250" padded to 6.
          ecvCi = FormatToLength((int)(ecv * 1000), 6, ' ');
-
-         // After First() above succeeded the set is never empty, so this is always 1 here.
-         numberOfLines = screenerData.TympanometryDataSet.Any() ? 1 : 0;
 
          var tympanometryScaling = group.DataScaling.YAxisScaling;
 
@@ -148,6 +145,8 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                XyGraphicalMessges.Add(new EndOfSummaryMessage());
             }
          }
+
+         numberOfLines = lineData.Count;
 
          // Without reflex data sets, every reflex field keeps its default char, the null char.
          if (!screenerData.ReflexDataSets.Any())
