@@ -33,9 +33,9 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
             probeTone = group.ProbeToneFrequency;
 
-            // Throws if the group has no items; CreateMessages only filters out a null item list,
+            // Stays 0 if the group has no items; CreateMessages only filters out a null item list,
             // not an empty one.
-            startPressure = (double)group.Items.First().StartPressure;
+            startPressure = group.Items.Any() ? (double)group.Items.First().StartPressure : 0;
 
             var currentCompStaus = group.Compensated;
 
