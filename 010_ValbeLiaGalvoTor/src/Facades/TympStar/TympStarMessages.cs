@@ -33,9 +33,8 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             base(client, 8, 4, etfIntactDataGroup.EarSide)
         {
             probeTone = etfIntactDataGroup.ProbeToneFrequency;
-            // First() throws on an empty Items, so it runs before the empty check below. Items
-            // must hold at least one entry.
-            startPressure = etfIntactDataGroup.Items.First().StartPressure;
+            // The start pressure comes from the first item, or is 0 when Items is empty.
+            startPressure = etfIntactDataGroup.Items.Any() ? etfIntactDataGroup.Items.First().StartPressure : 0;
             bool compensated = etfIntactDataGroup.Compensated;
             baselineStatus = etfIntactDataGroup.Compensated;
             gradientStatusLastTymp = '0';
