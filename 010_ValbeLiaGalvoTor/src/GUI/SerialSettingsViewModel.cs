@@ -38,6 +38,7 @@ namespace ValbeLia.GalvoTor.GUI
             var icon = Resources.IXTADOR_Icon_Satellite;
             var iconStream = new MemoryStream();
             icon.Save(iconStream);
+            iconStream.Position = 0;
             // WindowIcon is static, so each new instance replaces the icon that every instance
             // shares.
             SerialSettingsViewModel.WindowIcon = BitmapFrame.Create(iconStream);
