@@ -593,8 +593,15 @@ namespace GalvoTorSample
                 xmlDoc.XmlResolver = null;
                 // The text is parsed and written out again by XmlDocument, so the file holds its
                 // serialisation rather than the raw received string.
-                xmlDoc.LoadXml(this.XmlDataString);
-                xmlDoc.Save(saveFileDialog.FileName);
+                try
+                {
+                    xmlDoc.LoadXml(this.XmlDataString);
+                    xmlDoc.Save(saveFileDialog.FileName);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show(ex.ToString());
+                }
             }
         }
 
