@@ -77,10 +77,9 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
                 out latencyResultsProperty,
                 new List<LatencyResult>());
 
-            // Registered under the latency results name, so this property shares that name with
-            // the one above.
+            // Registered under its own calculated results name, separate from the one above.
             propertyFactory.CreateProperty(
-                LatencyResultsPropertyName,
+                CalculatedResultsPropertyName,
                 out calculatedResultsProperty,
                 new List<CalculatedLatencyResult>());
 
