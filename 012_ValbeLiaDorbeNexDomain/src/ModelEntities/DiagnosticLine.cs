@@ -217,8 +217,8 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
         {
             get
             {
-                // Returns the list stored in the property. Add(TympanometryPeak) changes this same
-                // list in place.
+                // Returns the list stored in the property. Add(TympanometryPeak) replaces it with a
+                // new list.
                 return this.peaksProperty.Value;
             }
         }
@@ -303,8 +303,8 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
         {
             get
             {
-                // Returns the list stored in the property. Add(EtfShift) changes this same list in
-                // place.
+                // Returns the list stored in the property. Add(EtfShift) replaces it with a new
+                // list.
                 return this.etfShiftsProperty.Value;
             }
         }
@@ -450,9 +450,11 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
             if(peak == null)
                 return false;
             
-            // Appends to the list the property already holds. Unlike the XyPair methods, there is
-            // no working copy and the setter is not called.
-            this.peaksProperty.Value.Add(peak);
+            // Builds a new list from the one the property holds (or an empty one), appends the
+            // peak and assigns it through the setter.
+            List<TympanometryPeak> peaks = this.peaksProperty.Value == null ? new List<TympanometryPeak>() : new List<TympanometryPeak>(this.peaksProperty.Value);
+            peaks.Add(peak);
+            this.peaksProperty.Value = peaks;
             return true;
         }
 
@@ -464,9 +466,11 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
             if (shift == null)
                 return false;
             
-            // Appends to the list the property already holds, in the same way as Add for peaks,
-            // without calling the setter.
-            this.etfShiftsProperty.Value.Add(shift);
+            // Builds a new list in the same way as Add for peaks, appends the shift and assigns it
+            // through the setter.
+            List<EtfShift> shifts = this.etfShiftsProperty.Value == null ? new List<EtfShift>() : new List<EtfShift>(this.etfShiftsProperty.Value);
+            shifts.Add(shift);
+            this.etfShiftsProperty.Value = shifts;
             return true;
         }
         #region XyPair Methods
