@@ -284,6 +284,10 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
         {
             this.lines.Clear();
             this.linesProperty.Value = this.lines.Clone();
+            this.admittanceStatusProperty.Value = DiagnosticTympanometry.FindAdmittanceStatus(this.lines);
+            this.pressureRangeProperty.Value = DiagnosticTympanometry.FindPressureRange(this.lines);
+            this.pressureRateProperty.Value = DiagnosticTympanometry.FindPressureRate(this.lines);
+            this.sweepDirectionProperty.Value = DiagnosticTympanometry.FindSweepDirection(this.lines);
         }
 
         /// <summary>
@@ -299,6 +303,8 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
                 this.linesProperty.Value = this.lines.Clone();
                 this.admittanceStatusProperty.Value = DiagnosticTympanometry.FindAdmittanceStatus(this.lines);
                 this.pressureRangeProperty.Value = DiagnosticTympanometry.FindPressureRange(this.lines);
+                this.pressureRateProperty.Value = DiagnosticTympanometry.FindPressureRate(this.lines);
+                this.sweepDirectionProperty.Value = DiagnosticTympanometry.FindSweepDirection(this.lines);
             }
 
             return result;
