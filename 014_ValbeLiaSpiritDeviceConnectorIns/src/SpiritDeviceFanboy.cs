@@ -94,6 +94,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
         /// </summary>
         public void Start()
         {
+            this.StartUsbWatcher();
             this.ConnectToDevice();
         }
 
@@ -125,7 +126,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                 {
                     stillInitializingArrivalWatcher.DeviceArrivedEvent += this.OnUsbDeviceArrived;
                     stillInitializingArrivalWatcher.DeviceDepartedEvent +=
-                        this.OnUsbDeviceDeparted;
+                        OnUsbDeviceDeparted;
                     stillInitializingArrivalWatcher.Start();
                 }
                 catch (Exception)
@@ -134,7 +135,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                     var local = stillInitializingArrivalWatcher;
                     stillInitializingArrivalWatcher = null;
                     local.DeviceArrivedEvent -= this.OnUsbDeviceArrived;
-                    local.DeviceDepartedEvent -= this.OnUsbDeviceDeparted;
+                    local.DeviceDepartedEvent -= OnUsbDeviceDeparted;
                     throw;
                 }
             }
@@ -323,7 +324,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
             }
         }
 
-        private void OnUsbDeviceDeparted(Message message)
+        private static void OnUsbDeviceDeparted(Message message)
         {
             Logger.DebugFormat("OnUsbDeviceDeparted, message = {0}.", message);
         }
