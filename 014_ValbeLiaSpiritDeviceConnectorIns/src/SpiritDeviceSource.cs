@@ -626,12 +626,12 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
             myThread.Start();
         }
 
-        private void SetPatientList(string patientXml)
+        private bool SetPatientList(string patientXml)
         {
             Logger.InfoFormat("Setting Patient List:  {0}",  patientXml);
             if (this.deviceSync == null)
             {
-                return;
+                return false;
             }
 
             var patientList = this.spiritHardware.GetInterface<Ixtador.Spirit.ClinicInformation.Interface.IPatientList>();
@@ -639,10 +639,12 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
             if (patientList != null)
             {
                 patientList.SavePatientList(patientXml);
+                return true;
             }
             else
             {
                 Logger.Error("Failed to get IPatientList interface");
+                return false;
             }
         }
 
@@ -713,10 +715,12 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                     return;
                 }
 
-                this.SetPatientList(doc.InnerXml);
                 // The file is deleted only after a successful send, so a failed attempt leaves it
                 // for the next request.
-                File.Delete(testFile);
+                if (this.SetPatientList(doc.InnerXml))
+                {
+                    File.Delete(testFile);
+                }
             }
             catch (Exception ex)
             {
