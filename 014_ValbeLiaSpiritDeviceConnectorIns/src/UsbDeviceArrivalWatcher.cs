@@ -168,6 +168,17 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
 
             #endregion
 
+            // Copies the broadcast structure into a new unmanaged buffer that the caller must free.
+            private static Message CopyMessage(Message m)
+            {
+                int size = Marshal.ReadInt32(m.LParam);
+                var bytes = new byte[size];
+                Marshal.Copy(m.LParam, bytes, 0, size);
+                IntPtr copy = Marshal.AllocHGlobal(size);
+                Marshal.Copy(bytes, 0, copy, size);
+                return Message.Create(m.HWnd, m.Msg, m.WParam, copy);
+            }
+
             protected override void WndProc(ref Message m)
             {
                 if (m.Msg == Win32.WM_DEVICECHANGE)
@@ -196,10 +207,14 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                                 StringComparison.InvariantCultureIgnoreCase) >= 0)
                             {
                                 // Handlers run on a pool thread so slow subscribers never block
-                                // this message pump; the Message is passed as state, so the
-                                // handler sees a copy taken now.
-                                ThreadPool.QueueUserWorkItem(
-                                    obj => usbDeviceArrivalWatcher.DeviceArrivedEvent((Message) obj), m);
+                                // this message pump; the device data is copied now and the copy is
+                                // freed once the handlers return.
+                                ThreadPool.QueueUserWorkItem(obj =>
+                                {
+                                    var msg = (Message) obj;
+                                    try { usbDeviceArrivalWatcher.DeviceArrivedEvent(msg); }
+                                    finally { Marshal.FreeHGlobal(msg.LParam); }
+                                }, CopyMessage(m));
                             }
                         }
                     }
@@ -219,8 +234,12 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                             if (devPathName.IndexOf(usbDeviceArrivalWatcher.formattedVidPidPattern,
                                 StringComparison.InvariantCultureIgnoreCase) >= 0)
                             {
-                                ThreadPool.QueueUserWorkItem(
-                                    obj => usbDeviceArrivalWatcher.DeviceDepartedEvent((Message) obj), m);
+                                ThreadPool.QueueUserWorkItem(obj =>
+                                {
+                                    var msg = (Message) obj;
+                                    try { usbDeviceArrivalWatcher.DeviceDepartedEvent(msg); }
+                                    finally { Marshal.FreeHGlobal(msg.LParam); }
+                                }, CopyMessage(m));
                             }
                         }
                     }
