@@ -24,7 +24,7 @@ namespace ValbeLia.DorbeNex.Domain {
     /// Null pressure gives null, not an empty string; other values show as whole numbers.
     /// </summary>
     public static string FormatPressure(this Pressure value) {
-      return value == (Pressure) null ? (string) null : value.Value.ToString("0");
+      return value == null ? null : value.Value.ToString("0");
     }
 
     /// <summary>
@@ -34,15 +34,15 @@ namespace ValbeLia.DorbeNex.Domain {
     public static string FormatTympanometryPeakPressure(
       this DiagnosticLine diagnosticLine,
       ProbeTone probeTone) {
-      if (probeTone == ProbeTone.Hz226 && diagnosticLine != null && diagnosticLine.AdmittanceStatus == AdmittanceStatus.Y && diagnosticLine.PeakPressure == (Pressure) null)
+      if (probeTone == ProbeTone.Hz226 && diagnosticLine != null && diagnosticLine.AdmittanceStatus == AdmittanceStatus.Y && diagnosticLine.PeakPressure == null)
         return "NP";
       // This writes the rounded value back into the line, so formatting changes the model as a
       // side effect.
-      if (diagnosticLine != null && diagnosticLine.PeakPressure != (Pressure) null)
+      if (diagnosticLine != null && diagnosticLine.PeakPressure != null)
         diagnosticLine.PeakPressure = new Pressure((int) Math.Round((double) diagnosticLine.PeakPressure.Value));
       // A null line gives null; a line with no peak pressure also gives null through
       // FormatPressure.
-      return diagnosticLine == null ? (string) null : diagnosticLine.PeakPressure.FormatPressure();
+      return diagnosticLine == null ? null : diagnosticLine.PeakPressure.FormatPressure();
     }
 
     /// <summary>
@@ -50,14 +50,14 @@ namespace ValbeLia.DorbeNex.Domain {
     /// missing value gives an empty string.
     /// </summary>
     public static string FormatGradient(this int? value) {
-      return !value.HasValue ? string.Empty : value.Value.ToString((IFormatProvider) CultureInfo.InvariantCulture);
+      return !value.HasValue ? string.Empty : value.Value.ToString(CultureInfo.InvariantCulture);
     }
 
     /// <summary>
     /// Same as the two-argument overload with no trace type, so no threshold-seek marker is added.
     /// </summary>
     public static string FormatReflexThresholdIntensity(this Trace value) {
-      return value.FormatReflexThresholdIntensity((TraceType) null);
+      return value.FormatReflexThresholdIntensity(null);
     }
 
     /// <summary>
@@ -67,7 +67,7 @@ namespace ValbeLia.DorbeNex.Domain {
     public static string FormatReflexThresholdIntensity(
       this Trace value,
       TraceType traceType) {
-      return value == null ? string.Empty : (traceType == null || !traceType.IsThresholdSeek() ? value.Intensity.Value.ToString("0") : string.Format("{0:0}#", (object) value.Intensity.Value));
+      return value == null ? string.Empty : (traceType == null || !traceType.IsThresholdSeek() ? value.Intensity.Value.ToString("0") : string.Format("{0:0}#", value.Intensity.Value));
     }
 
     /// <summary>
@@ -76,11 +76,11 @@ namespace ValbeLia.DorbeNex.Domain {
     public static string FormatTympanometryPeakCompliance(
       this DiagnosticLine diagnosticLine,
       ProbeTone probeTone) {
-      if (probeTone == ProbeTone.Hz226 && diagnosticLine != null && diagnosticLine.AdmittanceStatus == AdmittanceStatus.Y && diagnosticLine.PeakPressure == (Pressure) null)
+      if (probeTone == ProbeTone.Hz226 && diagnosticLine != null && diagnosticLine.AdmittanceStatus == AdmittanceStatus.Y && diagnosticLine.PeakPressure == null)
         return "NP";
       // A missing line or missing compliance gives null rather than "NP".
       if (diagnosticLine == null || !diagnosticLine.PeakCompliance.HasValue)
-        return (string) null;
+        return null;
       return diagnosticLine.PeakCompliance.Value.ToString("0.0");
     }
 
@@ -89,7 +89,7 @@ namespace ValbeLia.DorbeNex.Domain {
     /// "0.03".
     /// </summary>
     public static string FormatReflexThresholdAmplitude(this double? value) {
-      return !value.HasValue ? (string) null : (!double.IsNaN(value.Value) ? value.Value.ToString("0.00") : "NR");
+      return !value.HasValue ? null : (!double.IsNaN(value.Value) ? value.Value.ToString("0.00") : "NR");
     }
 
     /// <summary>
@@ -97,7 +97,7 @@ namespace ValbeLia.DorbeNex.Domain {
     /// seconds.
     /// </summary>
     public static string FormatFiftyPercentDecayTime(this Millisecond value) {
-      return value == (Millisecond) null ? "NA" : (value.Value != int.MinValue ? value.Seconds.ToString("0") : "NO");
+      return value == null ? "NA" : (value.Value != int.MinValue ? value.Seconds.ToString("0") : "NO");
     }
 
     /// <summary>

@@ -94,7 +94,7 @@ namespace ValbeLia.GalvoTor.Framework
 
         public static object GetContent(UIElement element)
         {
-            return element == null ? null : (object)element.GetValue(ContentProperty);
+            return element == null ? null : element.GetValue(ContentProperty);
         }
     }
 }

@@ -162,7 +162,7 @@ namespace ZALNERO.AUD.SettingsData
 
 
 
-            XmlNodeList xmlNodeList = (XmlNodeList)parent.ChildNodes;
+            XmlNodeList xmlNodeList = parent.ChildNodes;
 
             PhonemesSoundOverlaySetupItem PSOSI = null;
 

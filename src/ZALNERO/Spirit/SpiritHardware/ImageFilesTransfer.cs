@@ -35,7 +35,7 @@ namespace ZALNERO.Spirit.SpiritHardware
 
                         var width = (float)img.Width;
                         var height = (float)img.Height;
-                        var scale = Math.Min((float)newImg.Height/height, newImg.Width/width);
+                        var scale = Math.Min(newImg.Height/height, newImg.Width/width);
 
                         g.InterpolationMode = InterpolationMode.HighQualityBicubic;
                         // Fills the background so the area the logo does not cover is white, not

@@ -11,7 +11,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands.Commands
         /// Marks a level missing from the XML; the invoker skips setting an intensity when the
         /// level equals this value.
         /// </summary>
-        public const int UnsetLevel = (int)Int16.MinValue;
+        public const int UnsetLevel = Int16.MinValue;
 
         public ChannelCommand()
         {

@@ -80,14 +80,14 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
 
                 if (server != null)
                 {
-                    ((MessageChannel) server).MessageReceivedEvent -= OnMessageReceivedEvent;
+                    server.MessageReceivedEvent -= OnMessageReceivedEvent;
                     server = null;
                 }
 
                 stream = value;
                 if (stream == null) return;
                 server = new Server(stream);
-                ((MessageChannel)server).MessageReceivedEvent += OnMessageReceivedEvent;
+                server.MessageReceivedEvent += OnMessageReceivedEvent;
             }
         }
 
@@ -133,7 +133,7 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
             PushbuttonCodeMessage pushbuttonCodeMessage = message as PushbuttonCodeMessage;
             if (pushbuttonCodeMessage == null)
             {
-                ((MessageChannel) server).SendMessage(ErrorMessage.Nack);
+                server.SendMessage(ErrorMessage.Nack);
                 return;
             }
             // The first command the message matches runs, and no other. A pushbutton code with no
@@ -146,7 +146,7 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
                     return;
                 }
             }
-            ((MessageChannel)server).SendMessage(ErrorMessage.Nack);
+            server.SendMessage(ErrorMessage.Nack);
         }
 
         private static void TransferUnitIdRecord(Ixtador61Facade facade)
@@ -157,7 +157,7 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
             // attached.
             if (facade == null || facade.audiogramSource == null || facade.server == null) return;
 
-            ((MessageChannel)facade.server).SendMessage(new InstrumentTypeMessage());
+            facade.server.SendMessage(new InstrumentTypeMessage());
         }
         
         private static void TransferShortDataRecord(Ixtador61Facade facade)
@@ -168,7 +168,7 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
 
             if (facade == null || (s = facade.server) == null) return;
 
-            ((MessageChannel)s).SendMessage(new ShortDataMessage());
+            s.SendMessage(new ShortDataMessage());
         }
 
         private static void TransferTestBatteryDataRecord(Ixtador61Facade facade)
@@ -180,7 +180,7 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
 
             if (facade == null || (localAudiogramSource = facade.audiogramSource) == null || (s = facade.server) == null) return;
 
-            ((MessageChannel)s).SendMessage(CreateTestBatteryDataMessage(localAudiogramSource.MostRecentSession));
+            s.SendMessage(CreateTestBatteryDataMessage(localAudiogramSource.MostRecentSession));
         }
 
         /// <summary>
@@ -221,7 +221,7 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
 
             if (facade == null || (s = facade.server) == null) return;
 
-            ((MessageChannel)s).SendMessage(new MostRecentTestMessage());
+            s.SendMessage(new MostRecentTestMessage());
         }
 
         private static void Save(Ixtador61Facade facade)
@@ -233,7 +233,7 @@ namespace ValbeLia.GalvoTor.Facades.Beldevia
         private static void QuasarDataErase(Ixtador61Facade facade)
         {
             Logger.Debug("In QuasarDataErase");
-            ((MessageChannel) facade.server).SendMessage(Server.AckMessage);
+            facade.server.SendMessage(Server.AckMessage);
         }
 
         private static void PopulateSpeechPart(XElement xElement, TestBatteryDataMessage testBatteryDataMessage)

@@ -35,7 +35,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
             // Stays 0 if the group has no items; CreateMessages only filters out a null item list,
             // not an empty one.
-            startPressure = group.Items.Any() ? (double)group.Items.First().StartPressure : 0;
+            startPressure = group.Items.Any() ? group.Items.First().StartPressure : 0;
 
             var currentCompStaus = group.Compensated;
 

@@ -171,7 +171,7 @@ namespace ValbeLia.Instruments.Legacy.Messages
 		{
 			// Only the given bounds apply here; unlike the size-based overloads, no limits are
 			// derived from a width.
-			var constraint = (IConstraint<double>)new Constraint<double>
+			var constraint = new Constraint<double>
 				(
 				new MaximumConstraint<double>(maximumValue),
 				new MinimumConstraint<double>(minimumValue)

@@ -403,9 +403,8 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia.Messages.Output
             /// </summary>
             private SisiEncoder() 
             {
-                // The cast picks the Decibel overload of Add for a null value. The '0' character
-                // therefore stands for "no step".
-                this.Add('0', (Decibel)null);
+                // The '0' character stands for "no step".
+                this.Add('0', null);
                 this.Add('2', new Decibel(1d));
                 this.Add('3', new Decibel(2d));
                 this.Add('5', new Decibel(5d));
