@@ -374,7 +374,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
                 BroadcastReturnStatus(cmd);
             }
             else
-                broadcastState(0);
+                broadcastState(NoErr);
 
             return true;
         }
@@ -657,14 +657,14 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
             {
                 if (chanCmd.Channel == enums.Channel.Channel1)
                 {
-                    if (newIntensity > Int16.MinValue)
+                    if (newIntensity > ChannelCommand.UnsetLevel)
                         remoteLogic.IntensityChannel1 = newIntensity;
                 }
                 else
                 {
                     whichChannel = enums.Channel.Channel2;
 
-                    if (newIntensity > Int16.MinValue)
+                    if (newIntensity > ChannelCommand.UnsetLevel)
                         remoteLogic.IntensityChannel2 = newIntensity;
                 }
             }
@@ -686,7 +686,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
 
                         // Level is applied again after the transducer and routing change, so the
                         // new transducer gets the requested level.
-                        if (newIntensity > Int16.MinValue)
+                        if (newIntensity > ChannelCommand.UnsetLevel)
                             remoteLogic.IntensityChannel1 = newIntensity;
 
                     }
@@ -701,7 +701,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
                         remoteLogic.SetRouting("Channel2",
                                                chanCmd.Transducer.routing);
 
-                        if (newIntensity > Int16.MinValue)
+                        if (newIntensity > ChannelCommand.UnsetLevel)
                             remoteLogic.IntensityChannel2 = newIntensity;
 
                     }
@@ -807,7 +807,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
                 string tmp = CreateReturnData(cmd);
 
                 // The trailing 0 is the status for a successful query reply.
-                Tuple<int,string,int> tuple = new Tuple<int, string, int>(cmd.ID, tmp, 0);
+                Tuple<int,string,int> tuple = new Tuple<int, string, int>(cmd.ID, tmp, NoErr);
                 eventAggregator.GetEvent<CommandQueryReturnExecuted>().Publish(tuple);
             }
         }

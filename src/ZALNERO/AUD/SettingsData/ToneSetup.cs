@@ -60,7 +60,7 @@ namespace ZALNERO.AUD.SettingsData
         /// <summary>
         /// Masking is a flag set, and 0 means that no masking type is selected.
         /// </summary>
-        private AUDCommonCE.Enums.Masking maskingTypes = 0;
+        private AUDCommonCE.Enums.Masking maskingTypes = AUDCommonCE.Enums.Masking.None;
         private SpeechBananaSetup speechBananaData;
         private ClassificationSetup classificationData;
         private PhonemesSoundOverlaySetup phonemesSoundOverlayData;
@@ -752,7 +752,7 @@ namespace ZALNERO.AUD.SettingsData
                 // ORed together, so "WhiteNoise" and "REDByTrial" as two elements give WhiteNoise
                 // | REDByTrial. With no such elements the result is 0, meaning no masking.
                 XmlNodeList maskingTypeNodes = XmlHelper.SelectNodes(parent, "MaskingTypes");
-                AUDCommonCE.Enums.Masking maskingValues = 0;
+                AUDCommonCE.Enums.Masking maskingValues = AUDCommonCE.Enums.Masking.None;
 
                 foreach (XmlElement maskingTypeNode in maskingTypeNodes)
                 {

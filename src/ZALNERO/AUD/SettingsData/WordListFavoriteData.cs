@@ -66,7 +66,7 @@ namespace ZALNERO.AUD.SettingsData
 
             // A Test value of -1 means no test is assigned and drops the third part. Example: "CD1
             // : List2 : " followed by the SRT text.
-            return CdName + " : " + WordList + ((int)Test != -1 ? " : " + TestDisplay : "");
+            return CdName + " : " + WordList + (Test != IXTADORSpeechMeasurementTypes.Undefined ? " : " + TestDisplay : "");
         }
     }
 }

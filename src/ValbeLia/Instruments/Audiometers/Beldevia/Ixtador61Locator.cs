@@ -89,7 +89,7 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia
             comPortManager.Register(
                 ComPortManagerMoniker,
                 OnComPortManagerOffer,
-                BAUD_RATE, 8,
+                BAUD_RATE, DATA_BITS,
                 Parity.None, StopBits.One, Handshake.RequestToSend,
                 true);
 
@@ -157,8 +157,8 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia
         /// </summary>
         public void RequestTestData()
         {
-            var transferShortDataRecord = new PushButtonCodeRecord(47, 3);
-            WritePushButtonCodeRecord(transferShortDataRecord);
+            var transferTestBatteryDataRecord = new PushButtonCodeRecord((int)PushButtonCodeRecord.FUNCTIONS.DataTransfer, (int)PushButtonCodeRecord.DATA_TRANSFER_SUBCODES.TestBatteryDataRecord);
+            WritePushButtonCodeRecord(transferTestBatteryDataRecord);
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia
         /// </summary>
         private void RequestDeviceInfo()
         {
-            var requestUnitIdRecord = new PushButtonCodeRecord(43, PushButtonCodeRecord.UNIT_ID_RECORD_SUBCODE);
+            var requestUnitIdRecord = new PushButtonCodeRecord((int)PushButtonCodeRecord.FUNCTIONS.TransmitUnitIdRecord, PushButtonCodeRecord.UNIT_ID_RECORD_SUBCODE);
             WritePushButtonCodeRecord(requestUnitIdRecord);
         }
 
@@ -337,7 +337,7 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia
             this.comPortManager.Register(
                 ComPortManagerMoniker,
                 this.OnComPortManagerOffer,
-                BAUD_RATE, 8,
+                BAUD_RATE, DATA_BITS,
                 Parity.None, StopBits.One, Handshake.RequestToSend,
                 true);
         }
