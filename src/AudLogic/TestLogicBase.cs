@@ -159,9 +159,9 @@ namespace AudLogic
             {
                 this.audiometer = aud;
 
-                var calibSetupSetter = hardware.GetInterface<ICalibrationSetup>();
+                var calibrationSetup = hardware.GetInterface<ICalibrationSetup>();
                     
-                freeFieldSetup = calibSetupSetter.FreeFieldSetup;
+                freeFieldSetup = calibrationSetup.FreeFieldSetup;
             }
 
             // This runs after the audiometer has been assigned. With no connected hardware,
@@ -1355,9 +1355,9 @@ namespace AudLogic
 
         private void BuildCalibratedOutputList(IGeneralHardware hardware, IAudiometer audiometer)
         {
-            ICalibrationSetup calibWacther = hardware != null ? hardware.GetInterface<ICalibrationSetup>() : null;
+            ICalibrationSetup calibrationSetup = hardware != null ? hardware.GetInterface<ICalibrationSetup>() : null;
 
-            if (calibWacther != null && (audiometer != null))
+            if (calibrationSetup != null && (audiometer != null))
             {
                 // A supported output is listed when it is None or has a transducer setup. An
                 // output whose setup lookup throws is left out.
@@ -1365,7 +1365,7 @@ namespace AudLogic
                 {
                     try
                     {
-                        if (output == OutputTransducer.None || calibWacther.GetTransducerSetup(output).TransducerType !=
+                        if (output == OutputTransducer.None || calibrationSetup.GetTransducerSetup(output).TransducerType !=
                             ZALNERO.Common.GeneralHardware.Audiometer.Calibration.TransducerType.None)
                             CalibratedOutputsList.Add(output);
                     }

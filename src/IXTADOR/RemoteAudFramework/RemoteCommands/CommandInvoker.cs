@@ -507,13 +507,13 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
         /// <summary>
         /// Returns the text of the first match only; later elements with the same tag are ignored.
         /// </summary>
-        private string ExtractString(XmlNodeList xmlNode, string defaultValue)
+        private string ExtractString(XmlNodeList nodes, string defaultValue)
         {
-            if (xmlNode.Count == 0)
+            if (nodes.Count == 0)
             {
                 return defaultValue;
             }
-            return xmlNode[0].InnerText;
+            return nodes[0].InnerText;
         }
 
         private void ExecutePatientCommand(XmlNode patient)

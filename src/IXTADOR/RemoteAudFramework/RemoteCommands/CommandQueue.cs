@@ -30,10 +30,10 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands
         /// The worker thread starts at once; commands can be queued as soon as the constructor
         /// returns.
         /// </summary>
-        public CommandQueue(string xsd, IEventAggregator eventa, bool res, IDeviceManager deviceManager)
+        public CommandQueue(string xsd, IEventAggregator eventa, bool isStringData, IDeviceManager deviceManager)
         {
             // create our command invoker class
-            commandInvoker = new CommandInvoker(xsd,eventa,res);
+            commandInvoker = new CommandInvoker(xsd,eventa,isStringData);
 
             this.eventAggregator = eventa;
 

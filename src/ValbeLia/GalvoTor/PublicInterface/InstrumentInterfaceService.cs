@@ -54,10 +54,10 @@ namespace ValbeLia.GalvoTor.PublicInterface
             // The host wraps this instance and opens all three endpoints on one named-pipe
             // binding. Close shuts the host after notifying clients.
             host = new ServiceHost(this);
-            var hostUri = new NetNamedPipeBinding("BindingSettings");
-            host.AddServiceEndpoint(typeof(IPublicInterfaceService), hostUri, HostAudioStarProUrl);
-            host.AddServiceEndpoint(typeof(IInstrumentPublicInterfaceService), hostUri, @"net.pipe://localhost/InstrumentInterfaceService/Server");
-            host.AddServiceEndpoint(typeof(IPrivateInterfaceService), hostUri, PrivateServerUrl);
+            var binding = new NetNamedPipeBinding("BindingSettings");
+            host.AddServiceEndpoint(typeof(IPublicInterfaceService), binding, HostAudioStarProUrl);
+            host.AddServiceEndpoint(typeof(IInstrumentPublicInterfaceService), binding, @"net.pipe://localhost/InstrumentInterfaceService/Server");
+            host.AddServiceEndpoint(typeof(IPrivateInterfaceService), binding, PrivateServerUrl);
             host.Open();
         }
 
@@ -67,9 +67,8 @@ namespace ValbeLia.GalvoTor.PublicInterface
 
         #endregion Events
 
-        private void OnDeviceConnectionChanged(SpiritDeviceSource obj)
+        private void OnDeviceConnectionChanged(SpiritDeviceSource spiritDeviceSource)
         {
-            var spiritDeviceSource = obj;
             if (spiritDeviceSource == null)
             {
                 return;
@@ -273,9 +272,9 @@ namespace ValbeLia.GalvoTor.PublicInterface
         {
             if (client.Legacy)
             {
-                using (var temp = new ChannelFactory<IPublicInterfaceCallbacks>(new NetNamedPipeBinding(), new EndpointAddress(ClientAudioStarProUrl + client.ClientId)))
+                using (var channelFactory = new ChannelFactory<IPublicInterfaceCallbacks>(new NetNamedPipeBinding(), new EndpointAddress(ClientAudioStarProUrl + client.ClientId)))
                 {
-                    var serverToClientChannel = temp.CreateChannel();
+                    var serverToClientChannel = channelFactory.CreateChannel();
                     // A missing session is sent as an empty string instead of null.
                     Action action = () => serverToClientChannel.OnNewData(device.MostRecentSession != null ? device.MostRecentSession.ToString() : "");
 
@@ -285,9 +284,9 @@ namespace ValbeLia.GalvoTor.PublicInterface
                 return;
             }
 
-            using (var temp = new ChannelFactory<IInstrumentPublicInterfaceCallbacks>(new NetNamedPipeBinding(), new EndpointAddress(@"net.pipe://localhost/InstrumentInterfaceService/Client_" + client.ClientId)))
+            using (var channelFactory = new ChannelFactory<IInstrumentPublicInterfaceCallbacks>(new NetNamedPipeBinding(), new EndpointAddress(@"net.pipe://localhost/InstrumentInterfaceService/Client_" + client.ClientId)))
             {
-                var serverToClientChannel = temp.CreateChannel();
+                var serverToClientChannel = channelFactory.CreateChannel();
                 Action action = () => serverToClientChannel.OnNewData(device.MostRecentSession != null ? device.MostRecentSession.ToString() : "", device.DeviceInformation.Instrument);
                 RunAction(client, action, (ICommunicationObject)serverToClientChannel);
             }
@@ -301,9 +300,9 @@ namespace ValbeLia.GalvoTor.PublicInterface
         {
             if (client.Legacy)
             {
-                using (var temp = new ChannelFactory<IPublicInterfaceCallbacks>(new NetNamedPipeBinding(), new EndpointAddress(ClientAudioStarProUrl + client.ClientId)))
+                using (var channelFactory = new ChannelFactory<IPublicInterfaceCallbacks>(new NetNamedPipeBinding(), new EndpointAddress(ClientAudioStarProUrl + client.ClientId)))
                 {
-                    var serverToClientChannel = temp.CreateChannel();
+                    var serverToClientChannel = channelFactory.CreateChannel();
                     Action action = () =>
                     {
                         if (device.IsEnabled)
@@ -321,9 +320,9 @@ namespace ValbeLia.GalvoTor.PublicInterface
             }
             else
             {
-                using (var temp = new ChannelFactory<IInstrumentPublicInterfaceCallbacks>(new NetNamedPipeBinding(), new EndpointAddress(@"net.pipe://localhost/InstrumentInterfaceService/Client_" + client.ClientId)))
+                using (var channelFactory = new ChannelFactory<IInstrumentPublicInterfaceCallbacks>(new NetNamedPipeBinding(), new EndpointAddress(@"net.pipe://localhost/InstrumentInterfaceService/Client_" + client.ClientId)))
                 {
-                    var serverToClientChannel = temp.CreateChannel();
+                    var serverToClientChannel = channelFactory.CreateChannel();
                     Action action = () =>
                     {
                         if (device.IsEnabled)
@@ -345,9 +344,9 @@ namespace ValbeLia.GalvoTor.PublicInterface
         {
             // Every client is reached through the newer callback contract, whether or not it
             // registered as legacy.
-            using (var temp = (new ChannelFactory<IInstrumentPublicInterfaceCallbacks>(new NetNamedPipeBinding(), new EndpointAddress(@"net.pipe://localhost/InstrumentInterfaceService/Client_" + client.ClientId))))
+            using (var channelFactory = (new ChannelFactory<IInstrumentPublicInterfaceCallbacks>(new NetNamedPipeBinding(), new EndpointAddress(@"net.pipe://localhost/InstrumentInterfaceService/Client_" + client.ClientId))))
             {
-                var serverToClientChannel = temp.CreateChannel();
+                var serverToClientChannel = channelFactory.CreateChannel();
                 Action action = () => { serverToClientChannel.OnServerShuttingDown(); };
 
                 RunAction(client, action, (ICommunicationObject)serverToClientChannel);

@@ -693,28 +693,28 @@ namespace ZALNERO.AUD.SettingsData
             XmlHelper.AddElement(parent, "MonitorIndexLevel", MonitorIndexLevel.ToString());
             XmlHelper.AddElement(parent, "PTAAddition", PTAAddition.ToString());
 
-            var t = XmlHelper.AddElement(parent, "ToneAudiometriHLMCL");
+            var toneAudiometriHLMCLNode = XmlHelper.AddElement(parent, "ToneAudiometriHLMCL");
             foreach (int freq in toneAudiometriHLMCL)
             {
-                XmlHelper.AddElement(t, "Frequency", freq.ToString());
+                XmlHelper.AddElement(toneAudiometriHLMCLNode, "Frequency", freq.ToString());
             }
             {
-                var s = XmlHelper.AddElement(parent, "ToneAudiometriUCL");
+                var toneAudiometriUCLNode = XmlHelper.AddElement(parent, "ToneAudiometriUCL");
                 foreach (int freq in toneAudiometriUCL)
                 {
-                    XmlHelper.AddElement(s, "Frequency", freq.ToString());
+                    XmlHelper.AddElement(toneAudiometriUCLNode, "Frequency", freq.ToString());
                 }
                 {
-                    var r = XmlHelper.AddElement(parent, "FletcherFrequencies");
+                    var fletcherFrequenciesNode = XmlHelper.AddElement(parent, "FletcherFrequencies");
                     foreach (int freq in FletcherFrequencies)
                     {
-                        XmlHelper.AddElement(r, "Frequency", freq.ToString());
+                        XmlHelper.AddElement(fletcherFrequenciesNode, "Frequency", freq.ToString());
                     }
                     {
-                        var q = XmlHelper.AddElement(parent, "PTABCFrequencies");
+                        var PTABCFrequencyNode = XmlHelper.AddElement(parent, "PTABCFrequencies");
                         foreach (int freq in PTABCFrequencies)
                         {
-                            XmlHelper.AddElement(q, "Frequency", freq.ToString());
+                            XmlHelper.AddElement(PTABCFrequencyNode, "Frequency", freq.ToString());
                         }
                         // A null speech banana is skipped on save. LoadSettings, however, always
                         // constructs one from parent, so a file saved this way still loads.

@@ -274,8 +274,8 @@ public class ImmittanceCalculator
     {
         // Only the first peak marked Y is used. If there is none, the metric is 0, but the
         // baseline is still subtracted, so the result can be negative.
-        var peaks = line.Peaks.FirstOrDefault(x => x.Admittance.Equals(AdmittanceStatus.Y));
-        var yMetric = peaks != null ? peaks.Impedance : 0;
+        var peak = line.Peaks.FirstOrDefault(x => x.Admittance.Equals(AdmittanceStatus.Y));
+        var yMetric = peak != null ? peak.Impedance : 0;
         // The baseline is the absolute Y of the first XY pair. First() throws when XyPairs is
         // empty, but only when the baseline is On.
         var baseline = baselineStatus.Equals(IxtadorCore.Domain.Model.OnOff.On) ? Math.Abs(line.XyPairs.First().Y) : 0;

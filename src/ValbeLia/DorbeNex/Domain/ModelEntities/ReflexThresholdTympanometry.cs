@@ -239,8 +239,8 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
 
         public override bool IsSameKind(IKind other)
         {
-            var otherTimeLevel = other as ReflexThresholdTympanometry;
-            return ReferenceEquals(otherTimeLevel, null) == false && base.IsSameKind(other);
+            var otherThreshold = other as ReflexThresholdTympanometry;
+            return ReferenceEquals(otherThreshold, null) == false && base.IsSameKind(other);
         }
 
         #region Meta-Data

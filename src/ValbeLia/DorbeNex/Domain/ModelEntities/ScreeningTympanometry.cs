@@ -582,17 +582,17 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
             /// <summary>
             /// Overridden to adapt version 1.0 data to the version 1.1 format.
             /// </summary>
-            /// <param name="etfPerf">The tympanometry being deserialized.</param>
-            public override void OnCompletion(ScreeningTympanometry etfPerf)
+            /// <param name="screening">The tympanometry being deserialized.</param>
+            public override void OnCompletion(ScreeningTympanometry screening)
             {
                 // Version 1.0 stored the Y axis scale as its own entry, and it is mapped onto the
                 // scale range here.
                 YAxisScale yAxisScale;
                 objectSource.Choose("YAxisScale", out yAxisScale);
-                etfPerf.SetYAxisScaleRange(yAxisScale);
+                screening.SetYAxisScaleRange(yAxisScale);
                 // Setting the range during the upgrade would otherwise mark the loaded test as
                 // changed.
-                etfPerf.ResetIsChanged();
+                screening.ResetIsChanged();
             }
             #endregion
         }

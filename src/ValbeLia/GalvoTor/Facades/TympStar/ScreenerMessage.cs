@@ -54,10 +54,10 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                break;
          }
 
-         // maxRow is the first item, the same row used for the start pressure.
-         var maxRow = group.Items.FirstOrDefault();
+         // The first item, the same row used for the start pressure.
+         var firstRow = group.Items.FirstOrDefault();
 
-         var ecv = maxRow == null ? 0 : maxRow.Volume;
+         var ecv = firstRow == null ? 0 : firstRow.Volume;
          // The volume is sent in thousandths as an integer, e.g. 1.25 becomes "1250" padded to 6.
          ecvCi = FormatToLength((int)(ecv * 1000), 6, ' ');
 
@@ -67,12 +67,12 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
          lineData = new List<TympDiagnosticLine>();
 
-         var ecvDecacanal = group.PressureRange == PressureRange.Decapanna ? '0' : '1';
+         var pressureRangeStatus = group.PressureRange == PressureRange.Decapanna ? '0' : '1';
          // Only the first character of the sweep rate, formatted with the invariant culture, goes
          // into the line.
-         var ecvSweepRate = group.SweepRate.ToString(System.Globalization.CultureInfo.InvariantCulture)[0];
+         var sweepRateStatus = group.SweepRate.ToString(System.Globalization.CultureInfo.InvariantCulture)[0];
 
-         if (maxRow != null && group.Items.Any())
+         if (firstRow != null && group.Items.Any())
          {
             const int numLines = 3;
 
@@ -131,8 +131,8 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                   ecv, 
                   gradientValue, 
                   compliance, 
-                  ecvDecacanal, 
-                  ecvSweepRate,
+                  pressureRangeStatus, 
+                  sweepRateStatus,
                   true);
 
                lineData.Add(line);

@@ -97,12 +97,12 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             var count = 0;
             foreach (var reflexData in reflexGroup.Items)
             {
-                var x = PointConverters.ConvertPoitsToList(reflexData.Peak);
+                var peakPoints = PointConverters.ConvertPoitsToList(reflexData.Peak);
                 var intensityLevel = reflexData.IntensityLevel;
 
                 // Peak points that do not convert to a reflex point are dropped, so a trace may
                 // add fewer points than it holds.
-                foreach (var reflexPoint in x.Select(PointConverters.ToReflexPoint).Where(p => (p != null)))
+                foreach (var reflexPoint in peakPoints.Select(PointConverters.ToReflexPoint).Where(p => (p != null)))
                 {
                     tracePoints.Add(new TracePoint(intensityLevel, ImmittanceCalculator.GetImmittance(reflexPoint.Impedance, reflexPoint.Phase, admittance)));
                 }

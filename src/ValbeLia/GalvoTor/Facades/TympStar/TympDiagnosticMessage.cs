@@ -76,7 +76,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
             yAxisScale = YAxisScale.GetScaleIndex(yAxis.Max);
 
-            var compliance = group.Admittance;
+            var admittance = group.Admittance;
 
             lineData = new List<TympDiagnosticLine>();
 
@@ -86,14 +86,14 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             }
 
             var numberOfTests = group.Items.Count();
-            var w = (group.PressureRange == PressureRange.Wide) ? '0' : '1';
+            var pressureRangeStatus = (group.PressureRange == PressureRange.Wide) ? '0' : '1';
             // Only the first character of the invariant-culture sweep rate is sent; for example
             // 200 yields '2'.
             var sweepRate = group.SweepRate.ToString(CultureInfo.InvariantCulture)[0];
 
             double? gradientValue = null;
             // Yields null when the group's admittance has no entry in the mapper.
-            var status = AdmittanceStatusMapper.Where(tuple => Equals(tuple.Item1, compliance)).Select(tuple => tuple.Item2).FirstOrDefault();
+            var status = AdmittanceStatusMapper.Where(tuple => Equals(tuple.Item1, admittance)).Select(tuple => tuple.Item2).FirstOrDefault();
             // The loop caps at three lines to match numberOfLines.
             for (int i = 0; (i < 3) && (i < group.Items.Count()); i++)
             {
@@ -121,16 +121,16 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                 var peakArray = data.Peaks;
                 // Picks the peak whose admittance type matches the group; with no match the line
                 // reports a null peak compliance.
-                var q = peakArray.FirstOrDefault(x => x.Admittance == compliance);
+                var matchingPeak = peakArray.FirstOrDefault(x => x.Admittance == admittance);
                 double? peakCompliance = null;
-                if (q != null)
+                if (matchingPeak != null)
                 {
-                    var peak = q.Value.ToPeak();
+                    var peak = matchingPeak.Value.ToPeak();
                     peakCompliance = peak.Compliance;
                 }
 
                 // Line numbers in the protocol are one-based.
-                lineData.Add(new TympDiagnosticLine(data, i + 1, status, volume, gradientValue, peakCompliance, w, sweepRate, currentCompStaus));
+                lineData.Add(new TympDiagnosticLine(data, i + 1, status, volume, gradientValue, peakCompliance, pressureRangeStatus, sweepRate, currentCompStaus));
             }
 
             if (group.Items == null)

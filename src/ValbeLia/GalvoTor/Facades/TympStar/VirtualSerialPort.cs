@@ -93,7 +93,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
             msg = msg.Replace('\r', ' ');
             msg = msg.Trim();
 
-            var x = 0;
+            var extraReads = 0;
             // Reads a few more times to gather a message split across receive events, giving up
             // after five extra reads.
             while (!IsValidMessage(msg))
@@ -106,7 +106,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
                 {
                     return;
                 }
-                if (++x > 5) // we have other data to process
+                if (++extraReads > 5) // we have other data to process
                 {
                     return;
                 }

@@ -240,22 +240,22 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
             returnString += testNumber;
 
-            string asString = curve.Count().ToString(CultureInfo.InvariantCulture);
+            string pointCount = curve.Count().ToString(CultureInfo.InvariantCulture);
 
             // Only the slot for this record's line index holds the point count; the other two
             // slots are sent as "0".
-            returnString += FormatToLength(lineIndex == 0 ? asString : "0", 3, ' ');
-            returnString += FormatToLength(lineIndex == 1 ? asString : "0", 3, ' ');
-            returnString += FormatToLength(lineIndex == 2 ? asString : "0", 3, ' ');
+            returnString += FormatToLength(lineIndex == 0 ? pointCount : "0", 3, ' ');
+            returnString += FormatToLength(lineIndex == 1 ? pointCount : "0", 3, ' ');
+            returnString += FormatToLength(lineIndex == 2 ? pointCount : "0", 3, ' ');
 
-            var x = 0;
+            var pointsWritten = 0;
             foreach (var xyPair in curve)
             {
                 // X and Y are cast to Int16 and written as four hex digits, so values outside the
                 // Int16 range wrap.
                 returnString += ConvertToHexString((Int16)xyPair.X, 4);
                 returnString += ConvertToHexString((Int16)xyPair.Y, 4);
-                if (++x > 29)
+                if (++pointsWritten > 29)
                 {
                     break;
                 }
@@ -263,7 +263,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
             // A record with fewer than 29 points ends with the 32767 marker; a full record does
             // not.
-            if (x < 29)
+            if (pointsWritten < 29)
             {
                 returnString += "32767";
             }

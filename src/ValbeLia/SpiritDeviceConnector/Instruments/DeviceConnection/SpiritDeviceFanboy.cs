@@ -300,7 +300,7 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
         /// </summary>
         private void StopUsbWatcher()
         {
-            UsbDeviceArrivalWatcher clear = null;
+            UsbDeviceArrivalWatcher watcher = null;
             lock (this.lockObject)
             {
                 if (this.usbDeviceArrivalWatcher == null)
@@ -308,18 +308,18 @@ namespace ValbeLia.SpiritDeviceConnector.Instruments.DeviceConnection
                     return;
                 }
 
-                clear = this.usbDeviceArrivalWatcher;
+                watcher = this.usbDeviceArrivalWatcher;
                 this.usbDeviceArrivalWatcher = null;
             }
 
             try
             {
-                clear.Stop();
+                watcher.Stop();
             }
             finally
             {
-                clear.DeviceArrivedEvent -= this.OnUsbDeviceArrived;
-                clear.DeviceDepartedEvent -= OnUsbDeviceDeparted;
+                watcher.DeviceArrivedEvent -= this.OnUsbDeviceArrived;
+                watcher.DeviceDepartedEvent -= OnUsbDeviceDeparted;
                 AutoDispose.Cleanup();
             }
         }

@@ -345,7 +345,7 @@ namespace ValbeLia.Instruments.Audiometers.Beldevia.Messages.Output
         /// This is the channel 2 counterpart, backed by channel2HearingLevelField, with the same
         /// range and scale.
         /// </summary>
-        public Decibel Channe21HearingLevel
+        public Decibel Channel2HearingLevel
         {
             [System.Diagnostics.DebuggerStepThrough]
             get { return new Decibel(this.channel2HearingLevelField.Value); }
