@@ -345,8 +345,7 @@ namespace ValbeLia.GalvoTor
         {
             if (errorView == null)
             {
-                var errorors = new List<string> {message};
-                var errorViewModel = new ErrorViewModel(errorors);
+                var errorViewModel = new ErrorViewModel(new List<string> {message});
                 errorViewModel.Close += errorViewModel_Close;
                 errorView = new ErrorView {DataContext = errorViewModel};
                 ElementHost.EnableModelessKeyboardInterop(errorView);

@@ -373,8 +373,7 @@ namespace ZALNERO.Spirit.SpiritHardware
             try
             {
                 var ihwInterface = hardware.GetInterface<T>();
-                var intfRet = ihwInterface != null ? ihwInterface : master.GetInterface<T>();
-                return intfRet;
+                return ihwInterface != null ? ihwInterface : master.GetInterface<T>();
             }
             catch (GeneralErrorException)
             {

@@ -181,7 +181,7 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
         public CalculatedLatencyResult(LatencyLabel label, int? time, string timeFrom)
         {
             // A new factory per instance, so property state is never shared between results.
-            propertyFactory = propertyFactory = new PropertyFactory<CalculatedLatencyResult>();
+            propertyFactory = new PropertyFactory<CalculatedLatencyResult>();
 
             // IsValid is false only when time equals int.MinValue. A null time gives true, because
             // a lifted comparison of null with int.MinValue is "not equal". A null time is

@@ -391,8 +391,7 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
         /// </summary>
         public override ITest Clone()
         {
-            EtfPerforatedTympanometry clonedeTymp = new EtfPerforatedTympanometry(this);
-            return clonedeTymp;
+            return new EtfPerforatedTympanometry(this);
         }
 
         /// <summary>

@@ -241,7 +241,7 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
         /// </summary>
         public LatencyResult(LatencyLabel label, int? time, StimulusEvent timeFrom, string percentOfMax, int? xVal)
         {
-            propertyFactory = propertyFactory = new PropertyFactory<LatencyResult>();
+            propertyFactory = new PropertyFactory<LatencyResult>();
             // This differs from CalculatedLatencyResult, where a null time counts as valid. Check
             // which rule applies before sharing code between the two types.
             propertyFactory.CreateProperty(IsValidPropertyName, out isValidProperty, time.HasValue);

@@ -237,8 +237,7 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
 
             if (y == null) return 1;
 
-            Guid xId = x.EntityId;
-            return xId.CompareTo(y.EntityId);
+            return x.EntityId.CompareTo(y.EntityId);
         }
     }
 }

@@ -94,8 +94,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
 
                 if (peak != null)
                 {
-                    var tuple = peak.Value.ToPeak();
-                    cpdl = tuple.Compliance;
+                    cpdl = peak.Value.ToPeak().Compliance;
                 }
 
                 lineData.Add(new EtfIntactLine(item, i + 1, admittanceStatusforXYGraphicalMessage, ecv, cpdl,

@@ -18,9 +18,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands.Commands.CommandUtil
         /// <returns>The xml command.</returns>
         public static string TransducerToXmlCommandTransducer(this Transducer transducer)
         {
-            Transducer trans = transducer;
-
-            switch (trans)
+            switch (transducer)
             {
                 case Transducer.Phone:
                     return "Phone";
@@ -48,9 +46,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands.Commands.CommandUtil
         /// <returns>The commnd.</returns>
         public static string EarsideToXmlCommandRouting(this EarSide ear)
         {
-            EarSide earSide = ear;
-
-            switch (earSide)
+            switch (ear)
             {
                 case EarSide.Both:
                     // Both ears are written as "LeftRight".
@@ -71,11 +67,9 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands.Commands.CommandUtil
         /// <returns>True if valid.</returns>
         public static bool IsFrequencySignal(this InputChannel inputChannel)
         {
-            InputChannel chan = inputChannel;
-
             // Only the listed non-tonal inputs return false; any other input, including values
             // added to the enum later, counts as a frequency signal.
-            switch (chan)
+            switch (inputChannel)
             {
                 case InputChannel.Pulsed:
                 case InputChannel.WhiteNoise:
@@ -102,9 +96,7 @@ namespace IXTADOR.RemoteAudFramework.RemoteCommands.Commands.CommandUtil
         /// <returns>The command.</returns>
         public static string SignalTypeToXmlCommandSignal(this SignalType signal)
         {
-            SignalType sig = signal;
-
-            switch (sig)
+            switch (signal)
             {
                 // Off is written in lower case, while GetSignalType only matches exact names, so
                 // "off" is read back as Off through its default rather than by a match.

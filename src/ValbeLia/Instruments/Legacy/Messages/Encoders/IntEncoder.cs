@@ -54,8 +54,7 @@ namespace ValbeLia.Instruments.Legacy.Messages.Encoders
             try
             {
                 // A null or empty string throws here and is caught, so it returns null.
-                int result = characters[0] == '-' ? -int.Parse(characters.Substring(1)) : int.Parse(characters);
-                return result;
+                return characters[0] == '-' ? -int.Parse(characters.Substring(1)) : int.Parse(characters);
             }
             catch (Exception)
             {
