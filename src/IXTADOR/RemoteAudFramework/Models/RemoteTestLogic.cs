@@ -82,7 +82,7 @@ namespace IXTADOR.RemoteAudFramework.Models
 
 
 		/// <summary>
-		/// Standard and unknown states leave the previous limits unchanged.
+		/// Standard and unlisted states leave the previous limits unchanged.
 		/// </summary>
 		private void DeterminMinMaxFrequency()
 		{

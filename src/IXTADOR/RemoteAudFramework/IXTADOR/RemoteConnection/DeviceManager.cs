@@ -363,8 +363,8 @@ namespace IXTADOR.RemoteAudFramework.IXTADOR.RemoteConnection
 
             if (HmHardware == null)
             {
-                // The instance is created once and cached until a disconnect, a timer tick or a
-                // lost connection clears it.
+                // The instance is created once and cached until a timer tick or a lost connection
+                // clears it; Disconnect keeps it.
                 HmHardware =
                     SpiritHardwareFactory.CreateHardware(16385,
                     typeof(IInstrument).Assembly.GetExportedTypes());

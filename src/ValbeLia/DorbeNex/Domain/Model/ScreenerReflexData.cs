@@ -124,7 +124,7 @@ namespace ValbeLia.DorbeNex.Domain.Model
 			ScreenerReflexData otherData = other as ScreenerReflexData;
 
 			// A null frequency on the other side makes Stimulus.CompareTo return 1, which puts it
-			// after this item.
+			// before this item.
 			return ReflexFrequency.CompareTo(otherData.ReflexFrequency);
 		}
 	}

@@ -47,7 +47,7 @@ namespace ValbeLia.DorbeNex.Domain.Model
         public double MaximumValue { get; private set; }
 
         /// <summary>
-        /// All maxima lie within 0.8 of one another and of zero, so the 0.5 window matches more
+        /// All maxima lie within 0.8 of zero, so the 0.5 window matches more
         /// than one scale and the first in declaration order wins; for example 0.3 gives -0.16 and
         /// so index 0.
         /// </summary>

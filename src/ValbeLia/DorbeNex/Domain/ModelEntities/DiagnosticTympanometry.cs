@@ -132,8 +132,8 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
             var privatePropertyFactory = new PropertyFactory<DiagnosticTympanometry>(this.OnPropertyChangedEvent);
             privatePropertyFactory.CreateProperty(DiagnosticTympanometry.AdmittanceStatusPropertyName, out this.admittanceStatusProperty, FindAdmittanceStatus(this.lines));
             privatePropertyFactory.CreateProperty(DiagnosticTympanometry.PressureRangePropertyName, out this.pressureRangeProperty, FindPressureRange(this.lines));
-            // This reads the admittance status created on line 123, so that line must come first.
-            // The label on line 127 depends on it in the same way.
+            // This reads the admittance status created above, so that property must come first.
+            // The admittance status label below depends on it in the same way.
             privatePropertyFactory.CreateProperty(DiagnosticTympanometry.UnitPropertyName, out this.unitProperty, FindUnit(this.admittanceStatusProperty.Value, this.ProbeTone));
             privatePropertyFactory.CreateProperty(DiagnosticTympanometry.EarCanalVolumeOrC1LabelPropertyName, out this.earCanalVolumeOrC1LabelProperty, FindEarCanalVolumeOrC1Label(this.baselineStatusProperty.Value));
             privatePropertyFactory.CreateProperty(DiagnosticTympanometry.AdmittanceStatusLabelPropertyName, out this.admittanceStatusLabelProperty, FindAdmittanceStatusLabel(this.baselineStatusProperty.Value, this.admittanceStatusProperty.Value));

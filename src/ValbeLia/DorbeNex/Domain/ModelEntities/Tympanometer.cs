@@ -121,8 +121,8 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
         #region Methods
 
         /// <summary>
-        /// Relies on ioActivityEvent being non-null; the remove accessor uses Delegate.Remove,
-        /// which yields null once the last handler is removed, and a later raise would then throw.
+        /// Relies on ioActivityEvent being non-null; it keeps the empty handler it starts with,
+        /// which no caller can remove.
         /// </summary>
         protected void RaiseIoActivityEvent()
         {

@@ -87,7 +87,7 @@ namespace ValbeLia.GalvoTor.Facades.TympStar
     private readonly short recordType = 1;
 
     /// <summary>
-    /// Left yields '1' and Right '2'; any other ear yields '\0'.
+    /// UnknownEar yields '0', Left '1' and Right '2'; any other ear yields '\0'.
     /// </summary>
     private static readonly Tuple<StimulusEar, char>[] StimulusEarMapper = new[]
                                                                              {
