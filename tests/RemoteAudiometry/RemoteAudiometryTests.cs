@@ -252,5 +252,73 @@ namespace GalvoTor.Tests.RemoteAudiometry
             Assert.True(loaded.TalkBack);
             Assert.Equal(35, loaded.DefaultTalkBackLevel);
         }
+
+        [Fact]
+        public void QuickSinMicrophoneInputsLoadUnmonitored()
+        {
+            var saved = new QuickSinSetup { InputChannel1 = InputChannel.Mic1, InputChannel2 = InputChannel.Mic2 };
+            XmlElement parent = NewSettings();
+            saved.GetSettingsAsXml(parent);
+
+            var loaded = new QuickSinSetup();
+            loaded.LoadSettings(parent);
+
+            Assert.Equal(InputChannel.Mic1, loaded.InputChannel1);
+            Assert.False(loaded.MonitorChannel1);
+            Assert.False(loaded.MonitorChannel2);
+        }
+
+        /// <summary>
+        /// Older settings files hold the boolean word true or false in the Aided element.
+        /// </summary>
+        [Fact]
+        public void AnOldAidedTrueLoadsAsAHearingAidAndFalseAsUnaided()
+        {
+            var tone = new ToneSetup();
+            tone.LoadSettings(WithOldAided(new ToneSetup().GetSettingsAsXml, "true"));
+            var highFrequency = new HighfrequencySetup();
+            highFrequency.LoadSettings(WithOldAided(new HighfrequencySetup().GetSettingsAsXml, "True"));
+            var speech = new SpeechSetup();
+            speech.LoadSettings(WithOldAided(new SpeechSetup().GetSettingsAsXml, "true"));
+            var unaided = new SpeechSetup { Aided = ThCondition.HearingAid };
+            unaided.LoadSettings(WithOldAided(new SpeechSetup().GetSettingsAsXml, "false"));
+
+            Assert.Equal(ThCondition.HearingAid, tone.Aided);
+            Assert.Equal(ThCondition.HearingAid, highFrequency.Aided);
+            Assert.Equal(ThCondition.HearingAid, speech.Aided);
+            Assert.Equal(ThCondition.Unaided, unaided.Aided);
+        }
+
+        [Fact]
+        public void ClassificationSaveWritesTheEditedWorkingCopy()
+        {
+            var classification = new ClassificationSetup(null);
+            classification.SetupDataClone[0].Max = 20;
+            classification.IsShowenClone = true;
+            XmlElement parent = NewSettings();
+
+            classification.SaveDataXML(parent);
+
+            var loaded = new ClassificationSetup((XmlElement)parent.SelectSingleNode("ClassificationsAreas"));
+            Assert.Equal(20, loaded.SetupData[0].Max);
+            Assert.True(loaded.IsShowen);
+            Assert.Equal(20, classification.SetupData[0].Max);
+        }
+
+        private static XmlElement NewSettings()
+        {
+            var document = new XmlDocument();
+            XmlElement parent = document.CreateElement("Setup");
+            document.AppendChild(parent);
+            return parent;
+        }
+
+        private static XmlElement WithOldAided(Func<XmlElement, XmlElement> save, string aided)
+        {
+            XmlElement parent = NewSettings();
+            save(parent);
+            parent["Aided"].InnerText = aided;
+            return parent;
+        }
     }
 }

@@ -21,7 +21,7 @@ namespace ZALNERO.AUD.SettingsData
 		public bool IsShowen
 		{
 			// When isshowen and overwrite differ, overwrite wins, so the getter always returns
-			// overwrite. The value set through IsShowen is still what SaveDataXML writes.
+			// overwrite. SaveDataXML applies and writes the working copy's IsShowenClone.
 			get { return isshowen != overwrite ? overwrite : isshowen; }
 			set { isshowen = value; }
 		}
@@ -86,9 +86,11 @@ namespace ZALNERO.AUD.SettingsData
 
 		public void SaveDataXML(XmlElement parent)
 		{
+			// Runs before the XML is written, so the items and the Show value saved hold the edits
+			// waiting in the working copy.
+			ApplyData(true);
+
 			var element = XmlHelper.AddElement(parent, "ClassificationsAreas");
-			// Writes isshowen, which SaveDataXML reads before ApplyData runs. The Show value saved
-			// is therefore the one from before the pending edits are applied.
 			element.SetAttribute("Show", isshowen.ToString());
 			
 			foreach (var item in SetupData)
@@ -99,10 +101,6 @@ namespace ZALNERO.AUD.SettingsData
 				subitem.SetAttribute("Min", item.Min.ToString());
 				subitem.SetAttribute("Name", item.Name);
 			}
-
-			// Runs after the XML is written, so the items saved are SetupData as it was, not the
-			// edits waiting in the working copy.
-			ApplyData(true);
 
 			if (Notify != null)
 				Notify();

@@ -471,13 +471,13 @@ namespace ZALNERO.AUD.SettingsData
                 Synchrone = synchroneElement != null && bool.Parse(synchroneElement.InnerText);
 
                 // The Aided element also accepts the boolean words "true" and "false". These are
-                // compared without regard to case. Any other text must be an exact ThCondition
-                // name.
+                // compared without regard to case: true is an aided (HearingAid) condition, false
+                // Unaided. Any other text must be an exact ThCondition name.
                 var aided = XmlHelper.SelectSingleNode(parent, "Aided").InnerText;
                 if (aided.ToLower() == "false")
                     Aided = ThCondition.Unaided;
                 else if (aided.ToLower() == "true")
-                    Aided = ThCondition.Unaided;
+                    Aided = ThCondition.HearingAid;
                 else
                     Aided = (ThCondition)Enum.Parse(typeof(ThCondition), aided, false);
 

@@ -43,6 +43,12 @@ namespace ZALNERO.AUD.SettingsData
             // OverflowException beyond the Int32 range.
             DefaultTalkBackLevel = int.Parse(XmlHelper.SelectSingleNode(parent, "DefaultTalkBackLevel").InnerText);
 
+            // Enum.Parse is case-sensitive here, so the stored text must match the enum member
+            // name exactly, as ToString writes it.
+            // The inputs are read first, so the monitor flags below follow the loaded inputs.
+            InputChannel1 = (InputChannel)Enum.Parse(typeof(InputChannel), XmlHelper.SelectSingleNode(parent, "InputChannel1").InnerText, false);
+            InputChannel2 = (InputChannel)Enum.Parse(typeof(InputChannel), XmlHelper.SelectSingleNode(parent, "InputChannel2").InnerText, false);
+
             // MonitorChannel1 and 2
             if (InputChannel1.IsMic())
                 MonitorChannel1 = false;
@@ -57,10 +63,6 @@ namespace ZALNERO.AUD.SettingsData
 
             MonitorIndexLevel = int.Parse(XmlHelper.SelectSingleNode(parent, "MonitorIndexLevel").InnerText);
 
-            // Enum.Parse is case-sensitive here, so the stored text must match the enum member
-            // name exactly, as ToString writes it.
-            InputChannel1 = (InputChannel)Enum.Parse(typeof(InputChannel), XmlHelper.SelectSingleNode(parent, "InputChannel1").InnerText, false);
-            InputChannel2 = (InputChannel)Enum.Parse(typeof(InputChannel), XmlHelper.SelectSingleNode(parent, "InputChannel2").InnerText, false);
             Source = (SpeechSourceType)Enum.Parse(typeof(SpeechSourceType), XmlHelper.SelectSingleNode(parent, "Source").InnerText, false);
 
             // A missing element makes SelectSingleNode's result null, so this line and each read

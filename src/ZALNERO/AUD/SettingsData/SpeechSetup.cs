@@ -332,7 +332,7 @@ namespace ZALNERO.AUD.SettingsData
                 Synchrone = synchroneNode != null && Boolean.Parse(synchroneNode.InnerText);
 
                 // Aided must be present. Boolean text, checked case-insensitively, is accepted in
-                // place of an enum name.
+                // place of an enum name: true is an aided (HearingAid) condition.
                 string aidedStr = XmlHelper.SelectSingleNode(parent, "Aided").InnerText;
 
                 if (aidedStr.ToLower() == "false")
@@ -341,7 +341,7 @@ namespace ZALNERO.AUD.SettingsData
                 }
                 else if (aidedStr.ToLower() == "true")
                 {
-                    Aided = ThCondition.Unaided;
+                    Aided = ThCondition.HearingAid;
                 }
                 else
                 {

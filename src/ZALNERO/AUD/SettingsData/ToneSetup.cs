@@ -719,16 +719,17 @@ namespace ZALNERO.AUD.SettingsData
                 // Aided should be implemented as ThCondition value.
                 // But to ensure that already existing configs are still working, need to parse for old boolean values as well.
                 string aidedString = XmlHelper.SelectSingleNode(parent, "Aided").InnerText;
-                // The "Aided" element may hold an old boolean text or a ThCondition name. Both
-                // boolean spellings, compared without regard to case, map to ThCondition.None. Any
-                // other text goes to Enum.Parse, which throws on an unknown name.
+                // The "Aided" element may hold an old boolean text or a ThCondition name. The
+                // boolean words are compared without regard to case: false maps to
+                // ThCondition.None and true to ThCondition.HearingAid. Any other text goes to
+                // Enum.Parse, which throws on an unknown name.
                 if (aidedString.ToLower() == "false")
                 {
                     Aided = ThCondition.None;
                 }
                 else if (aidedString.ToLower() == "true")
                 {
-                    Aided = ThCondition.None;
+                    Aided = ThCondition.HearingAid;
                 }
                 else
                 {
