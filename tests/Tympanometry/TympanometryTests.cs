@@ -5,6 +5,7 @@ namespace GalvoTor.Tests.Tympanometry
 	using ValbeLia.DorbeNex.Domain;
 	using ValbeLia.DorbeNex.Domain.Model;
 	using ValbeLia.DorbeNex.Domain.ModelEntities;
+	using ValbeLia.DorbeNex.Source.ValbeLia.DorbeNex.Domain.Model;
 	using ValbeLia.IxtadorCore.Domain.Model;
 	using ValbeLia.IxtadorCore.Framework;
 	using Xunit;
@@ -120,6 +121,22 @@ namespace GalvoTor.Tests.Tympanometry
 			Assert.True(double.IsNaN(test.SelectedAmplitude.Value));
 			Assert.True(test.Remove(test.Traces.Last()));
 			Assert.Null(test.SelectedTrace);
+		}
+
+		[Fact]
+		public void LatencyResultsSurvivePersistenceAndCloning()
+		{
+			var test = new ArltTympanometry { NumberAveraged = 4 };
+			test.LatencyResults.Add(new LatencyResult(LatencyLabel.L1, 12, StimulusEvent.On, "50", 3));
+			test.CalculatedResults.Add(new CalculatedLatencyResult(LatencyLabel.Rise, 30, "L1"));
+
+			var record = DictionaryRecord.Of(test);
+			var restored = (ArltTympanometry)TympanometryObjectFactory.Instance.Create(
+				record.Name, new DictionaryObjectSource(record, TympanometryObjectFactory.Instance));
+
+			Assert.Equal(test, restored);
+			Assert.Equal("12", restored.GetFirstLatencyTime());
+			Assert.Equal(test, test.Clone());
 		}
 	}
 

@@ -37,6 +37,8 @@ namespace ValbeLia.DorbeNex.Domain
 				instance.Add("ReflexGrowthTympanometry", data => new ReflexGrowthTympanometry(data));
 				instance.Add("ReflexDecayTympanometry", data => new DecayTympanometry(data));
 				instance.Add("ArltTympanometry", data => new ArltTympanometry(data));
+				instance.Add(LatencyResult.Moniker, data => new LatencyResult(data));
+				instance.Add(CalculatedLatencyResult.Moniker, data => new CalculatedLatencyResult(data));
 				instance.Add("EtfPerforatedTympanometry", data => new EtfPerforatedTympanometry(data));
 				instance.Add("ScreeningTympanometry", data => new ScreeningTympanometry(data));
 				instance.Add("ScreeningReflexData", data => new ScreenerReflexData(data));

@@ -70,18 +70,18 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
                 out numberAveragedProperty,
                 initialValueChooser.Choose(x => x.NumberAveraged));
 
-            // Latency results always start as an empty list, even when copying or reading, so a
-            // copy does not carry over the source's results.
+            // Latency results come from the copied or read record, each list a new one; with
+            // neither they start empty.
             propertyFactory.CreateProperty(
                 LatencyResultsPropertyName,
                 out latencyResultsProperty,
-                new List<LatencyResult>());
+                initialValueChooser.Choose<LatencyResult>(x => x.LatencyResults));
 
             // Registered under its own calculated results name, separate from the one above.
             propertyFactory.CreateProperty(
                 CalculatedResultsPropertyName,
                 out calculatedResultsProperty,
-                new List<CalculatedLatencyResult>());
+                initialValueChooser.Choose<CalculatedLatencyResult>(x => x.CalculatedResults));
 
             // Only the first trace is taken; with no traces the selection is null.
             Trace selectedTrace = FindSelectedTrace(

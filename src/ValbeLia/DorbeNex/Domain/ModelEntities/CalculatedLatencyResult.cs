@@ -191,6 +191,20 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
             propertyFactory.CreateProperty(TimePropertyName, out timeProperty, time);
             propertyFactory.CreateProperty(TimeFromPropertyName, out timeFromProperty, timeFrom);
         }
+
+        /// <summary>
+        /// Reads a saved result back, each property under its name and in the order above.
+        /// </summary>
+        /// <param name="objectSource">The serialized result.</param>
+        public CalculatedLatencyResult(IObjectSource objectSource)
+        {
+            var initialValueChooser = new DeserializerValueChooser<CalculatedLatencyResult>(ArgumentUtil.VerifyMandatoryArgument(objectSource, "objectSource"));
+            propertyFactory = new PropertyFactory<CalculatedLatencyResult>();
+            propertyFactory.CreateProperty(IsValidPropertyName, out isValidProperty, initialValueChooser.Choose(x => x.IsValid));
+            propertyFactory.CreateProperty(LabelPropertyName, out labelProperty, initialValueChooser.Choose(x => x.Label));
+            propertyFactory.CreateProperty(TimePropertyName, out timeProperty, initialValueChooser.Choose(x => x.Time));
+            propertyFactory.CreateProperty(TimeFromPropertyName, out timeFromProperty, initialValueChooser.Choose(x => x.TimeFrom));
+        }
         #endregion Constructors
 
         #region ISerializable Members

@@ -255,6 +255,22 @@ namespace ValbeLia.DorbeNex.Domain.ModelEntities
             // part.
             propertyFactory.CreateProperty(PercentOfMaxPropertyName, out percentOfMaxProperty, percentOfMax);
         }
+
+        /// <summary>
+        /// Reads a saved result back, each property under its name and in the order above.
+        /// </summary>
+        /// <param name="objectSource">The serialized result.</param>
+        public LatencyResult(IObjectSource objectSource)
+        {
+            var initialValueChooser = new DeserializerValueChooser<LatencyResult>(ArgumentUtil.VerifyMandatoryArgument(objectSource, "objectSource"));
+            propertyFactory = new PropertyFactory<LatencyResult>();
+            propertyFactory.CreateProperty(IsValidPropertyName, out isValidProperty, initialValueChooser.Choose(x => x.IsValid));
+            propertyFactory.CreateProperty(LabelPropertyName, out labelProperty, initialValueChooser.Choose(x => x.Label));
+            propertyFactory.CreateProperty(TimePropertyName, out timeProperty, initialValueChooser.Choose(x => x.Time));
+            propertyFactory.CreateProperty(TimeFromPropertyName, out timeFromProperty, initialValueChooser.Choose(x => x.TimeFrom));
+            propertyFactory.CreateProperty(XValuePropertyName, out xValueProperty, initialValueChooser.Choose(x => x.XValue));
+            propertyFactory.CreateProperty(PercentOfMaxPropertyName, out percentOfMaxProperty, initialValueChooser.Choose(x => x.PercentOfMax));
+        }
         #endregion Constructors
 
         #region ISerializable Members
