@@ -18,7 +18,8 @@ namespace ValbeLia.GalvoTor.PublicInterface
     /// <summary>
     /// A single instance serves every client and device event. Reentrant mode lets callbacks come
     /// back in during outgoing calls. Device events and the reconnect timer run on other threads,
-    /// and only OnDeviceConnectionChanged takes the registeredClients lock.
+    /// so every use of registeredClients, and of unregisterClients, takes the registeredClients
+    /// lock.
     /// </summary>
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Reentrant)]
     internal class InstrumentInterfaceService : IInstrumentPublicInterfaceService, IPublicInterfaceService, IPrivateInterfaceService
@@ -115,24 +116,28 @@ namespace ValbeLia.GalvoTor.PublicInterface
             // get the pending client removals.
             if (e.PropertyName == DeviceSource.MostRecentSessionPropertyName)
             {
-                // Clients that asked for data get the session and nobody else. Their request flag
-                // is then reset, so the next change goes back to the instrument's subscribers.
-                var activeClients = registeredClients.FindAll(x => x.IsRequestingData);
-                if (activeClients.Any())
+                lock (registeredClients)
                 {
-                    foreach (var requestor in activeClients)
+                    // Subscribers of this instrument that asked for data get the session and
+                    // nobody else. Their request flag is then reset, so the next change goes back
+                    // to the instrument's subscribers.
+                    var activeClients = registeredClients.FindAll(x => x.IsRequestingData && x.InstrumentSubscriptions.Contains(deviceSource.DeviceInformation.Instrument));
+                    if (activeClients.Any())
                     {
-                        PostNewData(requestor, deviceSource);
-                        requestor.IsRequestingData = false;
-                    }
-                }
-                else
-                {
-                    foreach (var client in registeredClients)
-                    {
-                        if (client.InstrumentSubscriptions.Contains(deviceSource.DeviceInformation.Instrument))
+                        foreach (var requestor in activeClients)
                         {
-                            PostNewData(client, deviceSource);
+                            PostNewData(requestor, deviceSource);
+                            requestor.IsRequestingData = false;
+                        }
+                    }
+                    else
+                    {
+                        foreach (var client in registeredClients)
+                        {
+                            if (client.InstrumentSubscriptions.Contains(deviceSource.DeviceInformation.Instrument))
+                            {
+                                PostNewData(client, deviceSource);
+                            }
                         }
                     }
                 }
@@ -148,13 +153,17 @@ namespace ValbeLia.GalvoTor.PublicInterface
                 return;
             }
 
-            // Unregister removes each client from registeredClients, not from unregisterClients,
-            // so iterating this list here is allowed. It is emptied afterwards.
-            foreach (var clientId in unregisterClients)
+            lock (registeredClients)
             {
-                Unregister(clientId);
+                // Unregister removes each client from registeredClients, not from
+                // unregisterClients, so iterating this list here is allowed. It is emptied
+                // afterwards.
+                foreach (var clientId in unregisterClients)
+                {
+                    Unregister(clientId);
+                }
+                unregisterClients.Clear();
             }
-            unregisterClients.Clear();
         }
 
         #region Service implementation
@@ -172,9 +181,12 @@ namespace ValbeLia.GalvoTor.PublicInterface
                     source.PropertyChanged -= OnDeviceSourcePropertyChanged;
                     source.Stop();
                 }
-                foreach (var client in registeredClients)
+                lock (registeredClients)
                 {
-                    PostClosing(client);
+                    foreach (var client in registeredClients)
+                    {
+                        PostClosing(client);
+                    }
                 }
             }
             catch (Exception ex)
@@ -238,25 +250,28 @@ namespace ValbeLia.GalvoTor.PublicInterface
             {
                 return;
             }
-            // A transfer error is reported like a new session: requesters get whatever
-            // MostRecentSession holds, or an empty string when it is null. Subscribers get it when
-            // nobody is requesting.
-            var activeClients = registeredClients.FindAll(x => x.IsRequestingData);
-            if (activeClients.Any())
+            lock (registeredClients)
             {
-                foreach (var requestor in activeClients)
+                // A transfer error is reported like a new session: requesters get whatever
+                // MostRecentSession holds, or an empty string when it is null. Subscribers get it
+                // when none of them is requesting.
+                var activeClients = registeredClients.FindAll(x => x.IsRequestingData && x.InstrumentSubscriptions.Contains(deviceSource.DeviceInformation.Instrument));
+                if (activeClients.Any())
                 {
-                    PostNewData(requestor, deviceSource);
-                    requestor.IsRequestingData = false;
-                }
-            }
-            else
-            {
-                foreach (var client in registeredClients)
-                {
-                    if (client.InstrumentSubscriptions.Contains(deviceSource.DeviceInformation.Instrument))
+                    foreach (var requestor in activeClients)
                     {
-                        PostNewData(client, deviceSource);
+                        PostNewData(requestor, deviceSource);
+                        requestor.IsRequestingData = false;
+                    }
+                }
+                else
+                {
+                    foreach (var client in registeredClients)
+                    {
+                        if (client.InstrumentSubscriptions.Contains(deviceSource.DeviceInformation.Instrument))
+                        {
+                            PostNewData(client, deviceSource);
+                        }
                     }
                 }
             }
@@ -374,9 +389,12 @@ namespace ValbeLia.GalvoTor.PublicInterface
             // only blocks a duplicate if ClientInformation defines equality; otherwise each call
             // adds another entry.
             var clientInformation = new ClientInformation(clientId, IxtadorInstruments.AudioStarPro) { Legacy = true };
-            if (!registeredClients.Contains(clientInformation))
+            lock (registeredClients)
             {
-                registeredClients.Add(clientInformation);
+                if (!registeredClients.Contains(clientInformation))
+                {
+                    registeredClients.Add(clientInformation);
+                }
             }
         }
 
@@ -426,16 +444,19 @@ namespace ValbeLia.GalvoTor.PublicInterface
         /// </summary>
         public int Register(Guid clientId, IxtadorInstruments instrument)
         {
-            ClientInformation clientInformation = registeredClients.Find(x => x.ClientId == clientId);
-            Logger.InfoFormat("Client Register:  {0}, {1}", clientId, instrument);
-            if (clientInformation != null)
+            lock (registeredClients)
             {
-                clientInformation.AddInstrument(instrument);
+                ClientInformation clientInformation = registeredClients.Find(x => x.ClientId == clientId);
+                Logger.InfoFormat("Client Register:  {0}, {1}", clientId, instrument);
+                if (clientInformation != null)
+                {
+                    clientInformation.AddInstrument(instrument);
+                    return 0;
+                }
+
+                registeredClients.Add(new ClientInformation(clientId, instrument));
                 return 0;
             }
-
-            registeredClients.Add(new ClientInformation(clientId, instrument));
-            return 0;
         }
 
         /// <summary>
@@ -445,25 +466,31 @@ namespace ValbeLia.GalvoTor.PublicInterface
         {
             // FindAll returns a copy, so removing from registeredClients inside this loop is
             // allowed. The same holds in Unregister.
-            foreach (ClientInformation client in registeredClients.FindAll(x => x.ClientId == clientId))
+            lock (registeredClients)
             {
-                if (client.InstrumentSubscriptions.Contains(instrument))
+                foreach (ClientInformation client in registeredClients.FindAll(x => x.ClientId == clientId))
                 {
-                    client.InstrumentSubscriptions.Remove(instrument);
-                    if (!client.InstrumentSubscriptions.Any())
+                    if (client.InstrumentSubscriptions.Contains(instrument))
                     {
-                        registeredClients.Remove(client);
+                        client.InstrumentSubscriptions.Remove(instrument);
+                        if (!client.InstrumentSubscriptions.Any())
+                        {
+                            registeredClients.Remove(client);
+                        }
+                        Logger.InfoFormat("Client Unregister:  {0}, {1}", clientId, instrument);
                     }
-                    Logger.InfoFormat("Client Unregister:  {0}, {1}", clientId, instrument);
                 }
             }
         }
 
         public void Unregister(Guid clientId)
         {
-            foreach (ClientInformation clientInformation in registeredClients.FindAll(x => x.ClientId == clientId))
+            lock (registeredClients)
             {
-                registeredClients.Remove(clientInformation);
+                foreach (ClientInformation clientInformation in registeredClients.FindAll(x => x.ClientId == clientId))
+                {
+                    registeredClients.Remove(clientInformation);
+                }
             }
         }
 
@@ -480,12 +507,15 @@ namespace ValbeLia.GalvoTor.PublicInterface
                 return 0;
             }
 
-            ClientInformation clientInformation = registeredClients.Find(x => x.ClientId == clientId);
-            if (clientInformation != null)
+            lock (registeredClients)
             {
-                // The flag is set before the refresh, so that the session change it raises goes
-                // only to requesting clients.
-                clientInformation.IsRequestingData = true;
+                ClientInformation clientInformation = registeredClients.Find(x => x.ClientId == clientId);
+                if (clientInformation != null)
+                {
+                    // The flag is set before the refresh, so that the session change it raises
+                    // goes only to requesting clients.
+                    clientInformation.IsRequestingData = true;
+                }
             }
 
             source.RefreshMostRecentSession();
@@ -603,11 +633,13 @@ namespace ValbeLia.GalvoTor.PublicInterface
             {
                 return;
             }
-            // Takes one queued reconnect per tick. Removing it and adding it back moves it behind
-            // the others, so with several instruments waiting each tick tries the next one in
-            // turn.
+            // Takes one queued reconnect per tick. The queue is refilled with it behind the others
+            // (a removed entry added back would take its old slot), so with several instruments
+            // waiting each tick tries the next one in turn.
             var action = reconnectActions.First();
-            reconnectActions.Remove(action.Key);
+            var others = reconnectActions.Skip(1).ToList();
+            reconnectActions.Clear();
+            others.ForEach(other => reconnectActions.Add(other.Key, other.Value));
             reconnectActions.Add(action.Key, action.Value);
             // The entry stays queued after the call. It leaves the queue only when
             // OnDeviceConnectionChanged sees the source enabled, so a reconnect that fails is
@@ -626,12 +658,17 @@ namespace ValbeLia.GalvoTor.PublicInterface
         private readonly Dictionary<IxtadorInstruments, Action> reconnectActions = new Dictionary<IxtadorInstruments, Action>();
 
         /// <summary>
-        /// Find returns null for an instrument with no source. Here, and in Disconnect, that throws
-        /// on the worker thread.
+        /// An instrument with no source is only logged, here and in Disconnect, which then queues
+        /// no reconnect.
         /// </summary>
         private void Connect(IxtadorInstruments instrument)
         {
             SpiritDeviceSource source = spiritDeviceSources.Find(x => x.Instrument == instrument);
+            if (source == null)
+            {
+                Logger.Warn("Connect Instrument; No Device Connected");
+                return;
+            }
             source.Connect();
         }
 
@@ -641,13 +678,19 @@ namespace ValbeLia.GalvoTor.PublicInterface
         /// </summary>
         private void Disconnect(int timeout, IxtadorInstruments instrument)
         {
+            SpiritDeviceSource source = spiritDeviceSources.Find(x => x.Instrument == instrument);
+            if (source == null)
+            {
+                Logger.Warn("Disconnect Instrument; No Device Connected");
+                return;
+            }
+
             Action action = () => ConnectDevice(instrument);
             if (!reconnectActions.ContainsKey(instrument))
             {
                 reconnectActions.Add(instrument, action);
             }
 
-            SpiritDeviceSource source = spiritDeviceSources.Find(x => x.Instrument == instrument);
             source.Disconnect();
 
             if (reconnectTimer == null)
