@@ -43,9 +43,9 @@ namespace ZALNERO.AUD.SettingsData
             // OverflowException beyond the Int32 range.
             DefaultTalkBackLevel = int.Parse(XmlHelper.SelectSingleNode(parent, "DefaultTalkBackLevel").InnerText);
 
-            // Enum.Parse is case-sensitive here, so the stored text must match the enum member
-            // name exactly, as ToString writes it.
-            // The inputs are read first, so the monitor flags below follow the loaded inputs.
+            // Read before the monitor flags below, which follow the loaded inputs. Enum.Parse is
+            // case-sensitive here, so the stored text must match the enum member name exactly, as
+            // ToString writes it.
             InputChannel1 = (InputChannel)Enum.Parse(typeof(InputChannel), XmlHelper.SelectSingleNode(parent, "InputChannel1").InnerText, false);
             InputChannel2 = (InputChannel)Enum.Parse(typeof(InputChannel), XmlHelper.SelectSingleNode(parent, "InputChannel2").InnerText, false);
 
